@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public enum AbilityType
+{
+	SwitchGuns,
+	HealingPower,
+	EnergyBonus,
+	ScrapsOnStart,
+	PuzzleAdditionalTime,
+	PlasmaCost,
+	Stealth,
+	Reset
+}

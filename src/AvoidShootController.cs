@@ -116,8 +116,8 @@ public class AvoidShootController : MonoBehaviour {
     private bool switchingWeapon;
 	
 	/// <summary>
-	/// Touchpad routing in GearVR mode: a tap fires the current weapon, left and right swipes both
-	/// step to the next weapon, up and down swipes reload gatlings, and a hold sets holdTouchPanel,
+	/// Touchpad routing in GearVR mode: a tap fires the current weapon, a left swipe steps to the
+	/// previous weapon and a right swipe to the next, up and down swipes reload gatlings, and a hold sets holdTouchPanel,
 	/// which Update and the gatling loop read.
 	/// </summary>
 	void HandleTouchHandler(object sender, System.EventArgs args)
@@ -164,7 +164,7 @@ public class AvoidShootController : MonoBehaviour {
 
             case OVRTouchpad.TouchEvent.Left:
                 if (GlobalPointManager.GearVR_Mode && isShooter)
-                    StartCoroutine(SwitchWeapon_GearVR(1));
+                    StartCoroutine(SwitchWeapon_GearVR(-1));
                 break;
             case OVRTouchpad.TouchEvent.Right:
                 if (GlobalPointManager.GearVR_Mode && isShooter)

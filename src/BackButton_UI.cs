@@ -7,8 +7,8 @@ public class BackButton_UI : ActiveObject
     public bool gradeBAckButton;
 
     /// <summary>
-    /// Outside the grade mode, closes the buy menu only while both the level menu and the buy menu
-    /// are open.
+    /// In the grade mode, closes the artefact panel back to the abilities; outside it, closes the buy
+    /// menu only while both the level menu and the buy menu are open.
     /// </summary>
     public override void Activate()
     {
@@ -16,6 +16,9 @@ public class BackButton_UI : ActiveObject
         {
             if (levelMenu.gradeMenuOpen && levelMenu.artifactMenuOpen)
             {
+                levelMenu.artifactMenuOpen = false;
+                menuRoot.GetComponent<Animation>().PlayQueued("artef_to_abil");
+                SoundController.GetInstance().Play(SoundTypes.CloseMenu);
             }
         }
         else

@@ -15,6 +15,11 @@ public class FragBossRocket : MonoBehaviour {
 	}
     public void HideFrags()
     {
+        var boss = GetComponentInParent<BossRocket>();
+        for (int i = 0; i < boss.frags.Length; i++)
+        {
+            boss.frags[i].SetActive(false);
+        }
     }
     /// <summary>
     /// Activates the boss's frags and scales the FragRocket clip to fit the boss's remaining flight

@@ -83,6 +83,10 @@ public class LevelInfo : MonoBehaviour
     {
         if (lockUI != null)
         {
+            foreach (var item in lockUI)
+            {
+                item.SetActive(show);
+            }
         }
     }
 
@@ -99,13 +103,13 @@ public class LevelInfo : MonoBehaviour
 
     /// <summary>
     /// Normal levels lock once they go past maxAvaliableLevel. The final boss mission uses its own
-    /// rule and returns true once the level progress reaches 16.
+    /// rule and stays locked until the level progress reaches 16.
     /// </summary>
     private bool Lock()
     {
         if (finalBossMission)
         {
-            return GlobalPointManager.maxAvaliableLevel >= 16;
+            return GlobalPointManager.maxAvaliableLevel < 16;
         }
         else
             return levelNum > GlobalPointManager.maxAvaliableLevel;

@@ -742,8 +742,8 @@ public class UI_LevelMenu : MonoBehaviour
 						break;
 						
 					default:
-						// Only levels flagged notBriefing take action here. Other levels do
-						// nothing on trigger.
+						// Levels flagged notBriefing start at once; the others open their
+						// briefing.
 						if(selectedlevel.notBriefing)
 						{
 							if(selectedlevel.sceneLoadName.Equals("BossLvl"))
@@ -767,7 +767,9 @@ public class UI_LevelMenu : MonoBehaviour
 								
 							break;
 						}
-						
+						GlobalPointManager.currentLevelName = selectedlevel.sceneLoadName;
+						CurrentSelectedLevel = selectedlevel.levelNum;
+						OpenMissionInfo(selectedlevel.levelNum, selectedlevel.sceneLoadName);
 						break;
 					}
 				}

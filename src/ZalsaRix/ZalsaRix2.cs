@@ -26,7 +26,8 @@ namespace ZalsaRix
         public enum FreemiumType
         {
             TriesCount,
-            TrialLevelPart
+            TrialLevelPart,
+            Trial
         }
 
         public string isPaid = "";

@@ -1,0 +1,5 @@
+/// <summary>Artefacts by their index in ArtifactsController.</summary>
+public enum ArtefactType
+{
+    Hacker = 0
+}

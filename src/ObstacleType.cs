@@ -1,0 +1,7 @@
+/// <summary>Kinds of obstacle that CollisionDetector tells apart.</summary>
+public enum ObstacleType
+{
+    Simple,
+    OffEngines,
+    OffAmmo
+}

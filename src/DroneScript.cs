@@ -7,16 +7,6 @@ using System.Collections;
 /// </summary>
 public class DroneScript : AbstractEnemyClass
 {
-    protected override void Start()
-    {
-        base.Start();
-    }
-
-    protected override void Update()
-    {
-        base.Update();
-    }
-
     protected override void StartShoot()
     {
         base.StartShoot();

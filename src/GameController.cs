@@ -1038,7 +1038,7 @@ public class GameController : MonoBehaviour {
             case 2: OpenVaultStage("stage3"); ScoreManager.GetInstance().AddScore(ScoreType.Puzzle, 3000); break;
             default: break;
         }
-
+        StartNextLevel();
     }
 
     public void StartNextLevel(){

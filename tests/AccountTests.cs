@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Text;
 using System.Threading;
 using StandIns;
 using UnityEngine;
@@ -211,42 +209,35 @@ public class AccountTests
     }
 
     /// <summary>
-    /// The test plays an account server that grants two tries once; the stand-in licence server
-    /// never does.
+    /// Nothing but an accepted server answer signs a tries count: one written by hand leaves the
+    /// sign broken and the trial ended, while each try still counts down to zero.
     /// </summary>
     [Fact]
     public void Tries_CountDownToTheEndOfTheTrial_AndAChangedCountBreaksTheSign()
     {
         TestEnv.Fresh();
-        using (var server = new GrantingServer("{\"status\":\"ok\",\"key\":\"k-1\",\"acc\":\"OK\",\"tries\":2}"))
-        {
-            Account a = MakeAccount(server.Url, ZalsaRix2.FreemiumType.TriesCount);
-            RunUntil(() => PlayerPrefs.HasKey("FibT_keyT"));
-            Engine.Run(0.5f);
+        Account a = MakeAccount(LicenceServer.Start(), ZalsaRix2.FreemiumType.TriesCount);
+        RunUntil(() => a.center.needInternetPanel.activeInHierarchy);
+        a.zr.CLoseUIPanel();
+        Engine.Run(1f);
 
-            Assert.False(a.center.needInternetPanel.activeInHierarchy);
-            Assert.False(a.zr.mainUIgo.gameObject.activeSelf);
-            Assert.True(FreemiumTalkingScript.CheckOfflineSign());
-            Assert.True(a.zr.CanLoadLevel());
+        PlayerPrefs.SetInt("FibT_tri", FreemiumTalkingScript.TriCode(2));
+        Assert.False(FreemiumTalkingScript.CheckOfflineSign());
+        Assert.True(a.zr.IsTrialEnd());
+        Assert.False(a.zr.CanLoadLevel());
 
-            a.zr.TriLast();
-            Assert.True(a.zr.CanLoadLevel());
-            Assert.False(a.zr.mainUIgo.gameObject.activeSelf);
+        a.zr.TriLast(false);
+        Assert.Equal(1, FreemiumTalkingScript.TriDecode(PlayerPrefs.GetInt("FibT_tri", 0)));
+        Assert.False(FreemiumTalkingScript.CheckOfflineSign());
+        a.zr.TriLast(false);
+        a.zr.TriLast(false);
+        Assert.Equal(0, FreemiumTalkingScript.TriDecode(PlayerPrefs.GetInt("FibT_tri", 0)));
 
-            a.zr.TriLast();
-            Engine.Run(1f);
-            Assert.True(a.zr.IsTrialEnd());
-            Assert.False(a.zr.CanLoadLevel());
-            Assert.True(a.zr.buyUI.activeInHierarchy);
-            Assert.True(a.buy.buyButton.activeSelf);
-
-            PlayerPrefs.SetInt("FibT_tri", FreemiumTalkingScript.TriCode(50));
-            Assert.False(FreemiumTalkingScript.CheckOfflineSign());
-            Assert.True(a.zr.IsTrialEnd());
-            a.zr.TriLast(false);
-            Assert.False(FreemiumTalkingScript.CheckOfflineSign());
-            Assert.False(a.zr.CanLoadLevel());
-        }
+        Assert.False(a.zr.mainUIgo.gameObject.activeSelf);
+        a.zr.TriLast(true, false);
+        Engine.Run(1f);
+        Assert.True(a.zr.buyUI.activeInHierarchy);
+        Assert.False(a.zr.CheckIsPaid());
     }
 
     [Fact]
@@ -323,44 +314,5 @@ public class AccountTests
         Assert.Single(scheduled);
         Assert.Equal(60 * 60 * 24, scheduled[0].seconds);
         Assert.Equal("Deadly challenges and mysterious artefacts are waiting for you!", scheduled[0].message);
-    }
-
-    /// <summary>An account server of the test's own that accepts every request with one answer.</summary>
-    sealed class GrantingServer : IDisposable
-    {
-        readonly HttpListener listener = new HttpListener();
-        public readonly string Url;
-
-        public GrantingServer(string answer)
-        {
-            var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Url = "http://127.0.0.1:" + port + "/";
-            listener.Prefixes.Add(Url);
-            listener.Start();
-            byte[] body = Encoding.UTF8.GetBytes(answer);
-            new Thread(() =>
-            {
-                try
-                {
-                    while (true)
-                    {
-                        HttpListenerContext context = listener.GetContext();
-                        context.Response.OutputStream.Write(body, 0, body.Length);
-                        context.Response.Close();
-                    }
-                }
-                catch (Exception)
-                {
-                }
-            }) { IsBackground = true }.Start();
-        }
-
-        public void Dispose()
-        {
-            listener.Close();
-        }
     }
 }

@@ -44,6 +44,8 @@ public class FlightLevel
         Debug.Messages.Clear();
         // What the menu leaves behind for a level: no headset mode, the first level, no artefact.
         GlobalPointManager.GearVR_Mode = false;
+        GlobalPointManager.joystickAvaliable = false;
+        GameController.miniGamePlayNow = false;
         GlobalPointManager.maxAvaliableLevel = 0;
         UI_LevelMenu.CurrentSelectedLevel = 0;
         ArtifactsController.selectedArtifact = -1;

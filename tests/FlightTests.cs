@@ -145,6 +145,46 @@ public class FlightTests
     }
 
     [Fact]
+    public void ShotMultibombScattersPiecesThatDetonateAtTheShip()
+    {
+        TestEnv.Fresh();
+        var level = new FlightLevel();
+        var mover = Put(level, "Multibomb", level.settings.Mines, new Vector3(0, 0, 150));
+        mover.AddComponent<AudioSource>();
+        var chaser = mover.AddComponent<BombScript>();
+        var body = Put(level, "Body", mover, mover.transform.position, 8);
+        body.AddComponent<SphereCollider>().radius = 1.5f;
+        level.Enemy(body, EnemyType.Null, 2);
+        level.Obstacle(body, 1, true);
+        var multi = body.AddComponent<MultibombScript>();
+        multi.moveObject = chaser;
+        multi.force = 1f;
+        multi.pieces = new GameObject[2];
+        for (int i = 0; i < 2; i++)
+        {
+            var piece = Put(level, "Piece" + i, mover, mover.transform.position + new Vector3(i * 0.6f - 0.3f, 0, 0));
+            piece.AddComponent<SphereCollider>().radius = 0.5f;
+            var rb = piece.AddComponent<Rigidbody>();
+            rb.isKinematic = true;
+            rb.useGravity = false;
+            level.Obstacle(piece, 0, false);
+            piece.AddComponent<BombScript>().staticMine = true;
+            multi.pieces[i] = piece;
+        }
+        level.Start();
+        Engine.Run(2f);
+        Assert.False(body.activeSelf);
+        Assert.All(multi.pieces, p => Assert.True(p.GetComponent<BombScript>().isCanDetonate));
+        Assert.Equal(10, level.game.energyAmount);
+        Engine.Run(6f);
+        Assert.Equal(6, level.game.energyAmount);
+        Assert.All(multi.pieces, p => Assert.False(p));
+        Engine.Run(2f);
+        Assert.False(mover.activeSelf);
+        Assert.Equal("", FlightLevel.Errors());
+    }
+
+    [Fact]
     public void LaserBurnsTheShipCrossingIt()
     {
         TestEnv.Fresh();

@@ -6,7 +6,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Plays the host's part for each test: a fresh engine and an empty PlayerPrefs file of its own.
+/// Plays the host's part for each test: a fresh engine and an empty PlayerPrefs file of its own,
+/// read into the game's progress as at the program's start.
 /// </summary>
 public static class TestEnv
 {
@@ -16,6 +17,8 @@ public static class TestEnv
         string file = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", file);
         PlayerPrefs.Reload();
+        GlobalPointManager.GearVR_Mode = false;
+        GlobalPointManager.InitFromSave();
     }
 
     /// <summary>Adds an object with the given components, as a scene file would hold it.</summary>

@@ -77,36 +77,30 @@ namespace UnityEngine
         /// <summary>First component of type T on a live, active object.</summary>
         public static T FindObjectOfType<T>() where T : Object
         {
-            List<GameObject> all = Engine.objects;
-            for (int i = 0; i < all.Count; i++)
-            {
-                GameObject go = all[i];
-                if (!go.IsLive)
-                    continue;
-                List<Component> cs = go.components;
-                for (int j = 0; j < cs.Count; j++)
-                    if (cs[j] is T t && go.activeInHierarchy)
-                        return t;
-            }
+            foreach (T t in LiveComponents<T>())
+                return t;
             return null;
         }
 
         /// <summary>Every component of type T on live, active objects.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            var list = new List<T>();
+            return new List<T>(LiveComponents<T>()).ToArray();
+        }
+
+        static IEnumerable<T> LiveComponents<T>() where T : Object
+        {
             List<GameObject> all = Engine.objects;
             for (int i = 0; i < all.Count; i++)
             {
                 GameObject go = all[i];
-                if (!go.IsLive)
+                if (!go.IsLive || !go.activeInHierarchy)
                     continue;
                 List<Component> cs = go.components;
                 for (int j = 0; j < cs.Count; j++)
-                    if (cs[j] is T t && go.activeInHierarchy)
-                        list.Add(t);
+                    if (cs[j] is T t)
+                        yield return t;
             }
-            return list.ToArray();
         }
     }
 

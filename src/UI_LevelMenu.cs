@@ -676,6 +676,8 @@ public class UI_LevelMenu : MonoBehaviour
 					// currentLevelName.
 					case -4:
 						
+						rememberedButton = selectedlevel.levelNum;
+						
 						if(!string.IsNullOrEmpty(GlobalPointManager.currentLevelName))
 						{
 							if(Assets.SyranexAPI.Scripts.SyranexAPIEvents.Instance != null)

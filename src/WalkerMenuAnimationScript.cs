@@ -45,22 +45,22 @@ public class WalkerMenuAnimationScript : MonoBehaviour
 
     /// <summary>
     /// The start button: loads the chosen level only when the trial allows it, else opens the buy
-    /// panel.
+    /// panel; with no freemium object in the scene nothing loads.
     /// </summary>
     public void StartMission()
     {
         UI_LevelMenu levelMenu = LevelMenu;
         ZalsaRix.ZalsaRix2 zalsa = FindObjectOfType<ZalsaRix.ZalsaRix2>();
-        if (zalsa != null)
+        if (zalsa == null || !zalsa.CanLoadLevel())
         {
-            if (!zalsa.CanLoadLevel())
+            if (zalsa != null)
             {
                 zalsa.BlockTrialApp();
-                levelMenu.levelLoading = false;
-                return;
             }
-            zalsa.TriLast(false);
+            levelMenu.levelLoading = false;
+            return;
         }
+        zalsa.TriLast(false);
 
         StopAllCoroutines();
         if (missionButtons != null)
@@ -96,6 +96,7 @@ public class WalkerMenuAnimationScript : MonoBehaviour
     IEnumerator BackToMenu_C()
     {
         yield return new WaitForSeconds(walkerTime);
+        LevelMenu.levelMenuOpen = false;
         LevelMenu.OnMenuAfterStart();
     }
 

@@ -16,29 +16,6 @@ public class MenuMissionTests
     }
 
     [Fact]
-    public void LevelWithoutBriefingStartsAndLoadsItsScene()
-    {
-        var s = Scene("5_5", 1);
-        var level = s.Level(0, "test 0");
-        Engine.RegisterScene("test 0", () => TestEnv.Make("Level0Scene"));
-        Engine.Run(1.1f);
-
-        s.Gaze(level);
-        Assert.Equal("test 0", GlobalPointManager.currentLevelName);
-        Assert.True(s.Played("closeAll"));
-        Assert.Contains("ship_out", s.walker.walkerAnimation.Played);
-        Engine.Run(2f);
-        Assert.True(s.walker.missionButtons.activeSelf);
-
-        s.Gaze(s.startButton);
-        Assert.Contains("take_off", s.walker.walkerAnimation.Played);
-        Assert.Contains(s.sound.StartMissionInMenu, s.sound.PhysicsSource.Played);
-        Engine.Run(4.5f);
-        Assert.Equal("test 0", Application.loadedLevelName);
-        Assert.NotNull(GameObject.Find("Level0Scene"));
-    }
-
-    [Fact]
     public void LevelWithBriefingFillsMissionInfoAndBackReturnsToMenu()
     {
         var s = Scene("5_5", 2);
@@ -64,6 +41,7 @@ public class MenuMissionTests
         go.SetActive(true);
         Engine.Run(1.1f);
 
+        s.Gaze(s.Button(-1));
         s.Gaze(level);
         var mission = MissionsInfo.GetMissonInfo(1);
         Assert.True(s.Played("missions_to_briefing"));
@@ -80,15 +58,35 @@ public class MenuMissionTests
         Engine.Run(2f);
         Assert.True(UI_LevelMenu.canUseInterface);
         Assert.Equal(2, s.menuAnim.Played.Count(c => c == "menuOn"));
+        s.Gaze(s.Button(-1));
+        Assert.Equal(2, s.menuAnim.Played.Count(c => c == "choose_mission"));
     }
 
     [Fact]
-    public void TrialGateOpensBuyPanelInsteadOfLoading()
+    public void LevelWithoutBriefingBringsTheShipOutAndTheTrialGateHoldsItsStartOncePerGaze()
     {
         var s = Scene("5_5_5", 2);
         var level = s.Level(2, "test 2");
+        Engine.RegisterScene("test 2", () => TestEnv.Make("Level2Scene"));
         TestEnv.Make("Portal").AddComponent<Assets.SyranexAPI.Scripts.SyranexAPI>();
+        var portal = TestEnv.Make("PortalEvents").AddComponent<Assets.SyranexAPI.Scripts.SyranexAPIEvents>();
         TestEnv.Make("EventSystem").AddComponent<EventSystem>();
+        Engine.Run(1.1f);
+
+        s.Gaze(level);
+        Assert.Equal("test 2", GlobalPointManager.currentLevelName);
+        Assert.True(s.Played("get_full"));
+        Assert.Contains("ship_out", s.walker.walkerAnimation.Played);
+        Engine.Run(2f);
+        Assert.True(s.walker.missionButtons.activeSelf);
+
+        // No freemium object in the scene: the start is held all the same.
+        int selects = s.sound.PlayerSourse.Played.Count(c => c == s.sound.SelectLevel);
+        s.Gaze(s.startButton, 1.4f);
+        Assert.Single(portal.Events, e => e.eventId == "32");
+        Assert.Equal(selects + 1, s.sound.PlayerSourse.Played.Count(c => c == s.sound.SelectLevel));
+        Assert.DoesNotContain("take_off", s.walker.walkerAnimation.Played);
+
         var z = TestEnv.Make("Freemium");
         z.SetActive(false);
         var zalsa = z.AddComponent<ZalsaRix.ZalsaRix2>();
@@ -112,18 +110,16 @@ public class MenuMissionTests
         var clock = Stopwatch.StartNew();
         while (!zalsa.gameCenterUI.activeSelf && clock.ElapsedMilliseconds < 10000)
             Engine.Step();
-        Engine.Run(1.1f);
 
-        s.Gaze(level);
-        Assert.True(s.Played("get_full"));
-        Engine.Run(2f);
-        s.Gaze(s.startButton);
+        s.Gaze(s.startButton, 1.4f);
+        Assert.Equal(2, portal.Events.Count(e => e.eventId == "32"));
         Assert.True(zalsa.buyUI.activeSelf);
         Assert.True(zalsa.mainUIgo.gameObject.activeSelf);
         Assert.False(s.levelMenu.levelLoading);
         Assert.DoesNotContain("take_off", s.walker.walkerAnimation.Played);
         Engine.Run(5f);
         Assert.NotEqual("test 2", Application.loadedLevelName);
+        Assert.Null(GameObject.Find("Level2Scene"));
     }
 
     [Fact]

@@ -30,10 +30,10 @@ public static class Program
 
         Resources.Register("Sounds_temp", MakeSoundsPrefab());
         Resources.Register("SyranexResources/EventSystem", MakeEventSystemPrefab());
-        Engine.RegisterScene("Boot", BuildBoot);
+        Engine.RegisterScene("Loader", BuildBoot);
         Engine.RegisterScene("Menu", BuildMenu);
 
-        Engine.LoadScene(args.Length > 0 ? args[0] : "Boot");
+        Engine.LoadScene(args.Length > 0 ? args[0] : "Loader");
         string scene = null;
         for (int i = 0; i < 50; i++)
         {
@@ -97,6 +97,7 @@ public static class Program
     static void BuildBoot()
     {
         new GameObject("LevelLoader").AddComponent<LevelLoader>();
+        new GameObject("Notification").AddComponent<MyLocalNotification>();
         BuildPersistent();
     }
 
@@ -237,6 +238,10 @@ public static class Program
     {
         Console.WriteLine();
         Console.WriteLine("Scene: " + Application.loadedLevelName);
+        foreach (UM_NotificationController.Notification n in SA_Singleton<UM_NotificationController>.Instance.Scheduled)
+        {
+            Console.WriteLine("Notification #" + n.id + " scheduled in " + n.seconds / 3600 + " h: " + n.title);
+        }
         ZalsaRix2 z = ZalsaRix2.instance;
         if (z != null)
         {

@@ -20,6 +20,9 @@ public class VaultScripts : MonoBehaviour
 
     IEnumerator BruteForce_C(int stage)
     {
+        // Waits as long as a won part's stage does (GameController.OpenVaultStageCor), so the
+        // forced stages come after any stage already on its way.
+        yield return new WaitForSeconds(3f);
         Animator animator = GetComponent<Animator>();
         for (int i = Mathf.Max(stage, 1); i <= stageCount; i++)
         {

@@ -356,7 +356,7 @@ public class PuzzleTests
         Assert.Contains("MiniGame_Loose", s.level.ship.GetComponent<Animation>().Played);
         string timer = s.timers[0].text;
 
-        Engine.Run(2.2f);
+        Engine.Run(4.7f);
         Assert.Equal(new[] { "stage1", "stage2", "stage3" }, s.vault.Played);
         Assert.Equal(timer, s.timers[0].text);
         Assert.False(s.Game.activeSelf);
@@ -383,17 +383,17 @@ public class PuzzleTests
         Assert.Contains(s.level.sound.SelectLevel, s.level.sound.PlayerSourse.Played);
         Assert.Equal(1f, s.indicators[0].value);
         Assert.True(GameController.miniGamePlayNow);
-        Engine.Run(3.1f);
-        Assert.Equal("stage1", s.vault.Played.Single());
         Assert.Equal(1000, ScoreManager.GetInstance().GetScore(ScoreType.Puzzle));
 
-        Engine.Run(0.3f);
+        // The next part is forced while the won part's stage is still on its way.
+        Engine.Run(1.1f);
+        Assert.Empty(s.vault.Played);
         Assert.Equal(Tint(Color.yellow), s.hackImages[1].color);
         Assert.True(s.hackText.activeSelf);
         Assert.False(s.artefactIcon.activeSelf);
         s.BruteForce();
         Assert.Equal(UI_Game_Bridge.MiniGameResult.Hack, s.gaze.miniGameResult);
-        Engine.Run(2.2f);
+        Engine.Run(4.2f);
         Assert.Equal(new[] { "stage1", "stage2", "stage3" }, s.vault.Played);
         Assert.Equal("", FlightLevel.Errors());
     }

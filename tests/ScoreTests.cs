@@ -313,17 +313,35 @@ public class ScoreTests
         s.SelectAvoiderAmbientClip();
         Assert.Same(s.avoiderAmbient, s.ambientSource.clip);
         Assert.True(s.ambientSource.isPlaying);
+
+        // The fade clips animate the controller's volume, which reaches the mixer every frame.
+        Animation fades = s.GetComponent<Animation>();
+        foreach (var (name, from, to) in new[] { ("FadeOut_avoid", 0f, -80f), ("FadeIN", -80f, 0f) })
+        {
+            var clip = new AnimationClip(name, 1f);
+            clip.SetCurve("", typeof(SoundController), "needUpdate", AnimationCurve.EaseInOut(0f, 1f, 1f, 1f));
+            clip.SetCurve("", typeof(SoundController), "ambientVolume", AnimationCurve.EaseInOut(0f, from, 1f, to));
+            fades.AddClip(clip, name);
+        }
+        float Volume()
+        {
+            float volume;
+            Assert.True(s.masterMixer.GetFloat("AmbientVolume", out volume));
+            return volume;
+        }
         s.FadeOutAmbient(1);
         s.FadeInAmbient();
         s.FadeOutAmbient(7);
-        Assert.Equal(new[] { "FadeOut_avoid", "FadeIN" }, s.GetComponent<Animation>().Played);
-
-        // While a fade animates the volumes, they reach the mixer every frame.
-        s.needUpdate = true;
-        s.ambientVolume = -80f;
-        Engine.Step();
-        float volume;
-        Assert.True(s.masterMixer.GetFloat("AmbientVolume", out volume));
-        Assert.Equal(-80f, volume);
+        Engine.Run(0.5f);
+        float halfOut = Volume();
+        Engine.Run(0.45f);
+        float nearlyOut = Volume();
+        Assert.InRange(halfOut, -79f, -1f);
+        Assert.True(nearlyOut < halfOut);
+        Engine.Run(0.55f);
+        Assert.True(Volume() > nearlyOut);
+        Engine.Run(1f);
+        Assert.Equal(0f, Volume());
+        Assert.Equal(new[] { "FadeOut_avoid", "FadeIN" }, fades.Played);
     }
 }

@@ -22,10 +22,23 @@ namespace UnityEngine
         public float floatParameter;
     }
 
-    /// <summary>Clip data (asset): its length and events; the host adds it to an Animation.</summary>
+    /// <summary>
+    /// Clip data (asset): its length, events and curves; the host adds it to an Animation.
+    /// </summary>
     public class AnimationClip : Object
     {
         private readonly List<AnimationEvent> eventList = new List<AnimationEvent>();
+
+        /// <summary>One animated value: a field or property of a component on the object at a path.</summary>
+        internal class Curve
+        {
+            public string relativePath;
+            public Type type;
+            public string propertyName;
+            public AnimationCurve curve;
+        }
+
+        internal readonly List<Curve> curves = new List<Curve>();
 
         public AnimationClip() { }
 
@@ -47,6 +60,15 @@ namespace UnityEngine
         {
             eventList.Add(evt);
             eventList.Sort((a, b) => a.time.CompareTo(b.time));
+        }
+
+        /// <summary>
+        /// Animates the named field or property of the component of the given type on the object at
+        /// relativePath ("" is the animated object itself).
+        /// </summary>
+        public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+        {
+            curves.Add(new Curve { relativePath = relativePath, type = type, propertyName = propertyName, curve = curve });
         }
     }
 
@@ -223,6 +245,8 @@ namespace UnityEngine
             float end = state.length;
             bool done = state.speed >= 0f ? state.time >= end : state.time <= 0f;
             float upTo = Math.Min(state.time, end);
+            foreach (var curve in state.clip.curves)
+                Write(curve, curve.curve.Evaluate(upTo));
             foreach (var evt in state.clip.events)
             {
                 if (evt.time > eventCursor && evt.time <= upTo)
@@ -241,6 +265,32 @@ namespace UnityEngine
                 current = null;
                 Start(Next());
             }
+        }
+
+        /// <summary>Writes a curve's value into its field or property (a bool is true when not 0).</summary>
+        private void Write(AnimationClip.Curve curve, float value)
+        {
+            Transform target = transform;
+            if (!string.IsNullOrEmpty(curve.relativePath))
+                foreach (var part in curve.relativePath.Split('/'))
+                    if (target != null)
+                        target = target.Find(part);
+            if (target == null)
+                return;
+            Component component = target.gameObject.components.Find(curve.type.IsInstanceOfType);
+            if (component == null)
+                return;
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            FieldInfo field = curve.type.GetField(curve.propertyName, flags);
+            PropertyInfo property = field == null ? curve.type.GetProperty(curve.propertyName, flags) : null;
+            Type valueType = field != null ? field.FieldType : property != null ? property.PropertyType : null;
+            if (valueType == null)
+                return;
+            object boxed = valueType == typeof(bool) ? (object)(value != 0f) : value;
+            if (field != null)
+                field.SetValue(component, boxed);
+            else
+                property.SetValue(component, boxed);
         }
 
         private void Fire(AnimationEvent evt)

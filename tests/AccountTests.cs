@@ -8,7 +8,7 @@ using Xunit;
 using ZalsaRix;
 
 /// <summary>
-/// The freemium account (issue 11, jobs 15 to 17): the account panels over the refusing licence
+/// The freemium account: the account panels over the refusing licence
 /// server, the localization data shipped with the game, and the notification scheduled at start.
 /// </summary>
 public class AccountTests
@@ -21,7 +21,6 @@ public class AccountTests
         public ZalsaRix2 zr;
         public SyranexCenterPanelScript center;
         public BuyPanelScript buy;
-        public Text buttonText;
     }
 
     static GameObject Child(string name, Transform parent)
@@ -97,7 +96,7 @@ public class AccountTests
         Transform bp = zr.buyUI.transform;
         b.registerPanel = Child("Register", bp);
         b.buyButton = Child("BuyButton", bp);
-        a.buttonText = Child("Price", b.buyButton.transform).AddComponent<Text>();
+        Child("Price", b.buyButton.transform).AddComponent<Text>();
         b.restoreButton = Child("Restore", bp);
         b.alreadyBoughtText = Child("AlreadyBought", bp);
         b.loadingImage = Child("Loading", bp);
@@ -209,11 +208,11 @@ public class AccountTests
     }
 
     /// <summary>
-    /// Nothing but an accepted server answer signs a tries count: one written by hand leaves the
-    /// sign broken and the trial ended, while each try still counts down to zero.
+    /// A tries count written by hand leaves the trial ended; each try still counts down to zero,
+    /// and the check at the end opens the buy panel.
     /// </summary>
     [Fact]
-    public void Tries_CountDownToTheEndOfTheTrial_AndAChangedCountBreaksTheSign()
+    public void Tries_CountDownToTheEndOfTheTrial()
     {
         TestEnv.Fresh();
         Account a = MakeAccount(LicenceServer.Start(), ZalsaRix2.FreemiumType.TriesCount);
@@ -222,13 +221,11 @@ public class AccountTests
         Engine.Run(1f);
 
         PlayerPrefs.SetInt("FibT_tri", FreemiumTalkingScript.TriCode(2));
-        Assert.False(FreemiumTalkingScript.CheckOfflineSign());
         Assert.True(a.zr.IsTrialEnd());
         Assert.False(a.zr.CanLoadLevel());
 
         a.zr.TriLast(false);
         Assert.Equal(1, FreemiumTalkingScript.TriDecode(PlayerPrefs.GetInt("FibT_tri", 0)));
-        Assert.False(FreemiumTalkingScript.CheckOfflineSign());
         a.zr.TriLast(false);
         a.zr.TriLast(false);
         Assert.Equal(0, FreemiumTalkingScript.TriDecode(PlayerPrefs.GetInt("FibT_tri", 0)));

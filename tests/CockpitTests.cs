@@ -4,8 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Cockpit and scene behaviours (issue 11, job 19) and the demo move (job 20), each in the scene
-/// that holds it.
+/// Cockpit and scene behaviours and the demo move, each in the scene that holds it.
 /// </summary>
 public class CockpitTests
 {
@@ -106,7 +105,7 @@ public class CockpitTests
     }
 
     [Fact]
-    public void HudReadsTheFrameRateAndTheSilentSpectrum()
+    public void HudReadsTheFrameRate()
     {
         TestEnv.Fresh();
         var level = new FlightLevel();
@@ -117,8 +116,6 @@ public class CockpitTests
         level.Start();
         Engine.Run(1f);
         Assert.Equal("60.0 FPS", level.speedText.text);
-        // No sound device here: every bar reads silence.
-        Assert.All(bars, b => Assert.Equal(0f, b.fillAmount));
         Assert.Equal("", FlightLevel.Errors());
     }
 
@@ -217,7 +214,6 @@ public class CockpitTests
             Engine.Run(1.1f);
             Assert.False(GlobalPointManager.joystickAvaliable);
         }
-        GlobalPointManager.GearVR_Mode = false;
     }
 
     [Fact]

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The boss level (issue 11, job 12): the trap at the vault, the boss's speeches, its arming
+/// The boss level: the trap at the vault, the boss's speeches, its arming
 /// timer, the boss following and fired upon, and the closing titles.
 /// </summary>
 public class FlightBossTests

@@ -32,8 +32,8 @@ public class FlightLevel
     public GearVR_cursorCanvas cursor;
     public Slider speedBar, energyBar, energyBarShoot, hpSlider;
     public Slider[] weaponSliders = new Slider[3];
-    public Text speedText, distText, distBackText, enemyText, scrapText, reinforceText;
-    public Scrollbar distBar, distBackBar;
+    public Text speedText, distText, enemyText, scrapText, reinforceText;
+    public Scrollbar distBar;
     public GameObject lose, titles, hudCanvas, hpButton;
     public GameObject[] weaponButtons = new GameObject[3];
     public Sprite[] digits;
@@ -42,8 +42,7 @@ public class FlightLevel
     public FlightLevel(float distance = 301f, bool bossFight = false)
     {
         Debug.Messages.Clear();
-        // What the menu leaves behind for a level: no headset mode, the first level, no artefact.
-        GlobalPointManager.GearVR_Mode = false;
+        // What the menu leaves behind for a level: the first level, no artefact.
         GlobalPointManager.joystickAvaliable = false;
         GameController.miniGamePlayNow = false;
         GlobalPointManager.maxAvaliableLevel = 0;
@@ -121,8 +120,8 @@ public class FlightLevel
         speedText = Obj("SpeedAmount", hud.transform).AddComponent<Text>();
         distBar = Obj("DistanceBar", hud.transform).AddComponent<Scrollbar>();
         distText = Obj("DistAmount", hud.transform).AddComponent<Text>();
-        distBackBar = Obj("AddPanel2", hud.transform).AddComponent<Scrollbar>();
-        distBackText = Obj("DistAmount (1)", hud.transform).AddComponent<Text>();
+        Obj("AddPanel2", hud.transform).AddComponent<Scrollbar>();
+        Obj("DistAmount (1)", hud.transform).AddComponent<Text>();
         enemyText = Obj("EnemyAmount", hud.transform).AddComponent<Text>();
         energyBar = Obj("EnergyBar", hud.transform).AddComponent<Slider>();
         energyBar.maxValue = 10;

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules the flight jobs rest on: enemy damage and immunity, the ship's damage (revive
+/// The rules the flight rests on: enemy damage and immunity, the ship's damage (revive
 /// artefact, shield, slow-down), and the weapons' readiness and costs on the shoot panel.
 /// </summary>
 public class FlightRulesTests

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The flight out (issue 11, job 8): the ship flies a level scene built as the scene file holds
+/// The flight out: the ship flies a level scene built as the scene file holds
 /// it; hazards are placed ahead of it in their scene containers.
 /// </summary>
 public class FlightTests

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The way back (issue 11, job 10): the ship flies its path back in shooter mode; the turn into
+/// The way back: the ship flies its path back in shooter mode; the turn into
 /// shooter mode is the ChangeMode clip, whose events arm the pilot and the guns.
 /// </summary>
 public class FlightWayBackTests

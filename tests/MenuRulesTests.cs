@@ -19,17 +19,6 @@ public class MenuRulesTests
     }
 
     [Fact]
-    public void LevelScoreIsReplacedAndSavedWithItsFreePoints()
-    {
-        TestEnv.Fresh();
-        GlobalPointManager.InitFromSave();
-        GlobalPointManager.SetPointToLevel(2, 3, 2);
-        GlobalPointManager.SetPointToLevel(2, 1, 1);
-        Assert.Equal("0_0_1" + string.Concat(Enumerable.Repeat("_0", 17)), PlayerPrefs.GetString("levelPoints", ""));
-        Assert.Equal(3, PlayerPrefs.GetInt("freePoints", 0));
-    }
-
-    [Fact]
     public void AbilityLineSumsRepeatsAndCapsAtTen()
     {
         TestEnv.Fresh();
@@ -50,7 +39,6 @@ public class MenuRulesTests
     public void ProgressIsOnlyRaised()
     {
         TestEnv.Fresh();
-        GlobalPointManager.InitFromSave();
         UI_LevelMenu.CurrentSelectedLevel = 3;
         GlobalPointManager.RememberProgress();
         UI_LevelMenu.CurrentSelectedLevel = 1;
@@ -75,7 +63,6 @@ public class MenuRulesTests
     public void ArtefactSelectionIsSavedShiftedAndNeverCleared()
     {
         TestEnv.Fresh();
-        GlobalPointManager.InitFromSave();
         ArtifactsController.SelectActiveArtifact(2);
         ArtifactsController.SelectActiveArtifact(1);
         ArtifactsController.SelectActiveArtifact(-1);

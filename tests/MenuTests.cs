@@ -15,7 +15,7 @@ public class MenuScene
     public SceneMenuRef refs;
     public Story_UI story;
     public WalkerMenuAnimationScript walker;
-    public LevelInfo startButton, backButton;
+    public LevelInfo startButton;
     public GameObject head, panel;
     public UI_LevelMenu levelMenu;
     public Renderer fadeSphere;
@@ -74,7 +74,7 @@ public class MenuScene
         walker.artefactHolder = TestEnv.Make("Holder", w.transform).AddComponent<Animation>();
         walker.missionButtons = TestEnv.Make("MissionButtons", w.transform);
         startButton = Level(-4, parent: walker.missionButtons.transform);
-        backButton = Level(-5, parent: walker.missionButtons.transform);
+        Level(-5, parent: walker.missionButtons.transform);
         walker.missionButtons.SetActive(false);
         w.SetActive(true);
 

@@ -222,7 +222,7 @@ public class PuzzleScene
 }
 
 /// <summary>
-/// The vault and its puzzle (issue 11, job 9), then the link rules of <see cref="BridgeMainGame"/>.
+/// The vault and its puzzle, then the link rules of <see cref="BridgeMainGame"/>.
 /// </summary>
 public class PuzzleTests
 {

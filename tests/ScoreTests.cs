@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Mission end and the ship's side services (issue 11, jobs 11, 14 and 18), then the score rules.
+/// Mission end and the ship's side services, then the score rules.
 /// </summary>
 public class ScoreTests
 {
@@ -64,7 +64,6 @@ public class ScoreTests
     public void MissionEnd_SavesStarsAndFreePoints_AWorseReplayKeepsTheBest_ALossSavesNothing()
     {
         TestEnv.Fresh();
-        GlobalPointManager.InitFromSave();
         Engine.RegisterScene("Level", () => level = BuildLevel());
 
         // A good run: 2500 agility left after five hits, four captains, the vault and the hull.
@@ -140,7 +139,6 @@ public class ScoreTests
     public void MissionEnd_AWonFlightEndsOnTheScorePanelAndSavesItsStar()
     {
         TestEnv.Fresh();
-        GlobalPointManager.InitFromSave();
         FlightLevel level = Level3();
         // The panel's menu button, filled by the gaze.
         GameObject menu = level.Obj("MenuButton", level.results.scoreUI_root.transform, 5);
@@ -181,7 +179,6 @@ public class ScoreTests
     public void Death_IsReportedWithPositionLevelAndDirection_AndSavesNothing()
     {
         TestEnv.Fresh();
-        GlobalPointManager.InitFromSave();
         FlightLevel level = Level3();
         GameObject rock = level.Obj("Asteroid", level.settings.Barries.transform);
         rock.transform.position = new Vector3(0, 0, 150);

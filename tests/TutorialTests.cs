@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The tutorial (issue 11, job 13): the level scene with its tutorial flag, played from the
+/// The tutorial: the level scene with its tutorial flag, played from the
 /// repair at the far end through the gatling, rocket and plasma steps to the portal home.
 /// </summary>
 public class TutorialTests
@@ -147,6 +147,5 @@ public class TutorialTests
         Assert.Equal(15, level.game.gatlingHolder);
         Assert.Equal(10f, level.cursor.ammoGutling.value);
         Assert.Equal("", FlightLevel.Errors());
-        GlobalPointManager.GearVR_Mode = false;
     }
 }

@@ -1,16 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// The pilot avatar: sets the Animator parameters that the Avatar*State behaviours consume, and
-/// the IK weights that its IK pass applies (hands on the controls, head turned).
+/// The pilot avatar: sets the Animator parameters that the Avatar*State behaviours consume.
 /// partState 1 is the flight part, 2 the shooting part; idleStatus 1 is the thinking idle.
 /// </summary>
 public class PilotController : MonoBehaviour
 {
     public Animator animator;
-    public float ikWeight;
-    public bool handsIK;
-    public bool lookIK;
 
     void Awake()
     {
@@ -59,8 +55,5 @@ public class PilotController : MonoBehaviour
 
     public void IKState(float weight, bool hands, bool look)
     {
-        ikWeight = weight;
-        handsIK = hands;
-        lookIK = look;
     }
 }

@@ -109,7 +109,6 @@ public class ProjectileController : MonoBehaviour
                 ParticleController.GetInstance().AddExplosionEffect(rocket.transform.position, trail, 1);
             yield return null;
         }
-        // One more frame at the aim point lets the physics step report the contact.
         yield return null;
         rocket.gameObject.SetActive(false);
     }

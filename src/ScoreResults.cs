@@ -121,11 +121,6 @@ public class ScoreResults : MonoBehaviour
         {
             return 0;
         }
-        // A level scene loaded straight away has not read the save yet.
-        if (GlobalPointManager.levelPoint == null)
-        {
-            GlobalPointManager.InitFromSave();
-        }
         int best = GlobalPointManager.GetLevelPoints(level);
         if (starCount <= best)
         {

@@ -2,7 +2,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Keeps every logged event, timed or not, and the timed events that were ended.
+/// Keeps every logged event, timed or not.
 /// </summary>
 public class FlurryAnalytics
 {
@@ -11,13 +11,11 @@ public class FlurryAnalytics
     {
         public string name;
         public string[] parameters;
-        public bool timed;
     }
 
     static readonly FlurryAnalytics instance = new FlurryAnalytics();
 
     public readonly List<LoggedEvent> Events = new List<LoggedEvent>();
-    public readonly List<string> EndedTimedEvents = new List<string>();
 
     public static FlurryAnalytics Instance()
     {
@@ -31,16 +29,15 @@ public class FlurryAnalytics
 
     public void LogEvent(string eventName, string[] parameters, bool timed)
     {
-        Events.Add(new LoggedEvent { name = eventName, parameters = parameters, timed = timed });
+        Events.Add(new LoggedEvent { name = eventName, parameters = parameters });
     }
 
     public void LogTimedEvent(string eventName)
     {
-        Events.Add(new LoggedEvent { name = eventName, parameters = new string[0], timed = true });
+        Events.Add(new LoggedEvent { name = eventName, parameters = new string[0] });
     }
 
     public void EndTimedEvent(string eventName)
     {
-        EndedTimedEvents.Add(eventName);
     }
 }

@@ -21,13 +21,12 @@ public class GoogleAnalyticsClient
         public string action;
         public string label;
         public int value;
-        public bool nonInteraction;
     }
 
     public readonly List<EventHit> Hits = new List<EventHit>();
 
     public void SendEventHit(string category, string action, string label, int value, bool nonInteraction)
     {
-        Hits.Add(new EventHit { category = category, action = action, label = label, value = value, nonInteraction = nonInteraction });
+        Hits.Add(new EventHit { category = category, action = action, label = label, value = value });
     }
 }

@@ -9,7 +9,6 @@ public class OVRScreenFade : MonoBehaviour
 {
     public float fadeTime = 2f;
     public float alpha;
-    public bool isFading;
 
     /// <summary>
     /// Fades the black overlay out over fadeTime; with fromBlack the view first turns black.
@@ -22,7 +21,6 @@ public class OVRScreenFade : MonoBehaviour
         }
         float start = alpha;
         float elapsed = 0f;
-        isFading = true;
         while (elapsed < fadeTime)
         {
             yield return new WaitForEndOfFrame();
@@ -30,6 +28,5 @@ public class OVRScreenFade : MonoBehaviour
             alpha = Mathf.Lerp(start, 0f, elapsed / fadeTime);
         }
         alpha = 0f;
-        isFading = false;
     }
 }

@@ -11,9 +11,6 @@ namespace Assets.SyranexAPI.Scripts
     {
         public static SyranexAPI Instance { get; private set; }
 
-        /// <summary>True once the game told the portal that the trial's last level was reached.</summary>
-        public bool TrialLevelEndReached { get; private set; }
-
         /// <summary>False: the user is not confirmed by the portal.</summary>
         public bool IsUserConfirmed
         {
@@ -33,7 +30,6 @@ namespace Assets.SyranexAPI.Scripts
 
         public void SetTrialLevelEndReached()
         {
-            TrialLevelEndReached = true;
         }
     }
 }

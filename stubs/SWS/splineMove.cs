@@ -83,15 +83,6 @@ namespace SWS
             speed = value;
         }
 
-        public void Stop()
-        {
-            finished = true;
-            if (tween != null)
-            {
-                tween.playing = false;
-            }
-        }
-
         void ReachPoint(int index)
         {
             currentPoint = index;

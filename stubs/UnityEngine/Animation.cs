@@ -40,8 +40,6 @@ namespace UnityEngine
 
         internal readonly List<Curve> curves = new List<Curve>();
 
-        public AnimationClip() { }
-
         public AnimationClip(string name, float length)
         {
             this.name = name;
@@ -171,17 +169,6 @@ namespace UnityEngine
             return state;
         }
 
-        public void Stop()
-        {
-            queue.Clear();
-            if (current != null)
-            {
-                current.enabled = false;
-                current.time = 0f;
-                current = null;
-            }
-        }
-
         public bool IsPlaying(string name)
         {
             return current != null && current.name == name;
@@ -208,20 +195,15 @@ namespace UnityEngine
         {
             while (state != null)
             {
-                if (current != null && current != state)
-                    current.enabled = false;
                 played.Add(state.name);
                 state.time = 0f;
                 if (state.clip != null)
                 {
-                    state.enabled = true;
-                    state.weight = 1f;
                     current = state;
                     eventCursor = -1f;
                     return;
                 }
                 // A clip that was never added is done at once.
-                state.enabled = false;
                 current = null;
                 state = Next();
             }
@@ -260,7 +242,6 @@ namespace UnityEngine
             eventCursor = upTo;
             if (done)
             {
-                state.enabled = false;
                 state.time = 0f;
                 current = null;
                 Start(Next());
@@ -336,7 +317,6 @@ namespace UnityEngine
             foreach (var pair in src.states)
             {
                 var s = pair.Value.Copy();
-                s.enabled = false;
                 s.time = 0f;
                 states[pair.Key] = s;
             }

@@ -6,12 +6,6 @@ namespace UnityEngine
     /// <summary>Information about the current state, passed to state behaviours.</summary>
     public struct AnimatorStateInfo
     {
-        internal string stateName;
-
-        public bool IsName(string name)
-        {
-            return stateName == name;
-        }
     }
 
     /// <summary>Script attached to an Animator state: told when the state is entered and each frame in it.</summary>
@@ -109,7 +103,7 @@ namespace UnityEngine
             List<StateMachineBehaviour> list;
             if (!states.TryGetValue(stateName, out list))
                 return;
-            var info = new AnimatorStateInfo { stateName = stateName };
+            var info = new AnimatorStateInfo();
             foreach (var b in list.ToArray())
                 b.OnStateEnter(this, info, 0);
         }
@@ -133,7 +127,7 @@ namespace UnityEngine
             List<StateMachineBehaviour> list;
             if (currentState == null || !states.TryGetValue(currentState, out list))
                 return;
-            var info = new AnimatorStateInfo { stateName = currentState };
+            var info = new AnimatorStateInfo();
             foreach (var b in list.ToArray())
                 b.OnStateUpdate(this, info, 0);
         }

@@ -7,19 +7,12 @@ namespace UnityEngine
     /// <summary>Window used by spectrum analysis.</summary>
     public enum FFTWindow
     {
-        Rectangular,
-        Triangle,
-        Hamming,
-        Hanning,
-        Blackman,
-        BlackmanHarris
+        BlackmanHarris = 5
     }
 
     /// <summary>Sound asset: a blank placeholder with a name and a length.</summary>
     public class AudioClip : Object
     {
-        public AudioClip() { }
-
         public AudioClip(string name, float length = 0f)
         {
             this.name = name;
@@ -38,7 +31,6 @@ namespace UnityEngine
         private List<AudioClip> played = new List<AudioClip>();
 
         public AudioClip clip;
-        public float volume = 1f;
         public bool loop;
 
         /// <summary>Host side: every clip started by Play or PlayOneShot, in order.</summary>

@@ -532,14 +532,6 @@ namespace UnityEngine
                     e.dead = true;
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            foreach (InvokeEntry e in invokes)
-                if (!e.dead && ReferenceEquals(e.owner, owner) && e.name == name)
-                    return true;
-            return false;
-        }
-
         static void RunInvokes()
         {
             if (invokes.Count == 0)
@@ -910,9 +902,6 @@ namespace UnityEngine
 
     public static class Application
     {
-        /// <summary>Host: every URL that OpenURL was asked to open, in order.</summary>
-        public static readonly List<string> OpenedURLs = new List<string>();
-
         public static bool isEditor { get { return true; } }
 
         public static SystemLanguage systemLanguage { get; private set; } = SystemLanguage.English;
@@ -932,11 +921,10 @@ namespace UnityEngine
 
         public static void Quit() { }
 
-        public static void OpenURL(string url) { OpenedURLs.Add(url); }
+        public static void OpenURL(string url) { }
 
         internal static void Reset()
         {
-            OpenedURLs.Clear();
             systemLanguage = SystemLanguage.English;
         }
     }

@@ -116,8 +116,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -156,8 +154,6 @@ namespace UnityEngine
             if (was != now)
                 Engine.ActiveChanged(this, now);
         }
-
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -202,14 +198,6 @@ namespace UnityEngine
                 if (c is T t)
                     return t;
             return default(T);
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in components)
-                if (type.IsInstanceOfType(c))
-                    return c;
-            return null;
         }
 
         /// <summary>Self first, then children depth first; active objects only.</summary>
@@ -311,8 +299,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
 
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
-
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
 
         public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
@@ -350,11 +336,7 @@ namespace UnityEngine
             Engine.AddInvoke(this, methodName, time, repeatRate);
         }
 
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 

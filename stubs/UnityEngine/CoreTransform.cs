@@ -117,8 +117,6 @@ namespace UnityEngine
 
         public Vector3 right { get { return rotation * Vector3.right; } }
 
-        public Vector3 up { get { return rotation * Vector3.up; } }
-
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 v = lp + lr * Vector3.Scale(ls, point);
@@ -131,8 +129,6 @@ namespace UnityEngine
             v = Quaternion.Inverse(lr) * (v - lp);
             return new Vector3(Div(v.x, ls.x), Div(v.y, ls.y), Div(v.z, ls.z));
         }
-
-        public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 
         public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 

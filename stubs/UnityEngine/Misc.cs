@@ -7,11 +7,10 @@ namespace UnityEngine
     /// <summary>Log: every message is kept in Messages and written to the console.</summary>
     public static class Debug
     {
-        /// <summary>Every logged message, in order (errors prefixed "Error: ", warnings "Warning: ").</summary>
+        /// <summary>Every logged message, in order (errors prefixed "Error: ").</summary>
         public static readonly List<string> Messages = new List<string>();
 
         public static void Log(object message) { Write(Text(message)); }
-        public static void LogWarning(object message) { Write("Warning: " + Text(message)); }
         public static void LogError(object message) { Write("Error: " + Text(message)); }
 
         static string Text(object message) { return message == null ? "Null" : message.ToString(); }
@@ -30,22 +29,19 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class TooltipAttribute : Attribute
     {
-        public readonly string tooltip;
-        public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+        public TooltipAttribute(string tooltip) { }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -57,22 +53,13 @@ namespace UnityEngine
     /// <summary>Keyboard keys (engine numbering).</summary>
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        RightShift = 303, LeftShift, RightControl, LeftControl
+        Space = 32, H = 104, L = 108, O = 111, UpArrow = 273, DownArrow = 274, F5 = 286, LeftControl = 306
     }
 
     /// <summary>Device languages (engine order).</summary>
     public enum SystemLanguage
     {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English,
-        Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian,
-        Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian,
-        Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified,
-        ChineseTraditional, Unknown
+        English = 10, Korean = 23, Russian = 30
     }
 
     public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
@@ -85,7 +72,6 @@ namespace UnityEngine
         static string[] joysticks = new string[0];
 
         public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }
-        public static bool GetKey(KeyCode key) { return pressed.Contains(key); }
 
         public static float GetAxis(string axisName)
         {
@@ -146,8 +132,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke()
         {

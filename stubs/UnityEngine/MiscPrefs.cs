@@ -12,14 +12,13 @@ namespace UnityEngine
 {
     /// <summary>
     /// Preferences in the file named by PLAYERPREFS_FILE (else ~/.playerprefs.json), read on first use and
-    /// written on every change. Ints, floats and strings are kept apart: GetInt on a string key gives the default.
+    /// written on every change. Ints and strings are kept apart: GetInt on a string key gives the default.
     /// </summary>
     public static class PlayerPrefs
     {
         class Store
         {
             public Dictionary<string, int> ints = new Dictionary<string, int>();
-            public Dictionary<string, float> floats = new Dictionary<string, float>();
             public Dictionary<string, string> strings = new Dictionary<string, string>();
         }
 
@@ -66,12 +65,6 @@ namespace UnityEngine
             return Data.ints.TryGetValue(key, out v) ? v : defaultValue;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            float v;
-            return Data.floats.TryGetValue(key, out v) ? v : defaultValue;
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             string v;
@@ -79,22 +72,18 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Remove(key); Data.ints[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { Remove(key); Data.floats[key] = value; Save(); }
         public static void SetString(string key, string value) { Remove(key); Data.strings[key] = value; Save(); }
 
         public static bool HasKey(string key)
         {
             Store d = Data;
-            return d.ints.ContainsKey(key) || d.floats.ContainsKey(key) || d.strings.ContainsKey(key);
+            return d.ints.ContainsKey(key) || d.strings.ContainsKey(key);
         }
-
-        public static void DeleteKey(string key) { Remove(key); Save(); }
 
         public static void DeleteAll()
         {
             Store d = Data;
             d.ints.Clear();
-            d.floats.Clear();
             d.strings.Clear();
             Save();
         }
@@ -103,7 +92,6 @@ namespace UnityEngine
         {
             Store d = Data;
             d.ints.Remove(key);
-            d.floats.Remove(key);
             d.strings.Remove(key);
         }
 
@@ -130,7 +118,6 @@ namespace UnityEngine
         internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 
         public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
     }
 
     /// <summary>
@@ -148,8 +135,6 @@ namespace UnityEngine
 
         public readonly string url;
 
-        public WWW(string url) : this(url, null) { }
-
         public WWW(string url, WWWForm form)
         {
             this.url = url;
@@ -158,7 +143,6 @@ namespace UnityEngine
 
         public bool isDone { get { return done; } }
         public string text { get { return done ? m_Text : ""; } }
-        public byte[] bytes { get { return done ? m_Bytes : new byte[0]; } }
         public string error { get { return done ? m_Error : null; } }
 
         async Task Send(WWWForm form)

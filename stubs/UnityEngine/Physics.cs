@@ -28,7 +28,7 @@ namespace UnityEngine
             Transform t = transform;
             Vector3 s = t.lossyScale;
             Quaternion r = t.rotation;
-            var sh = new Physics.Shape { collider = this, center = t.TransformPoint(center) };
+            var sh = new Physics.Shape { center = t.TransformPoint(center) };
             sh.axes = new[] { r * Vector3.right, r * Vector3.up, r * Vector3.forward };
             sh.half = new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), Math.Abs(size.z * s.z)) * 0.5f;
             return sh;
@@ -46,7 +46,7 @@ namespace UnityEngine
             Transform t = transform;
             Vector3 s = t.lossyScale;
             float m = Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
-            return new Physics.Shape { collider = this, center = t.TransformPoint(center), radius = Math.Abs(radius) * m, sphere = true };
+            return new Physics.Shape { center = t.TransformPoint(center), radius = Math.Abs(radius) * m, sphere = true };
         }
     }
 
@@ -113,14 +113,10 @@ namespace UnityEngine
     {
         internal Vector3 m_Point;
         internal Vector3 m_Normal;
-        internal Collider m_This;
-        internal Collider m_Other;
 
         public Vector3 point { get { return m_Point; } }
         /// <summary>Points out of the other collider, towards this one.</summary>
         public Vector3 normal { get { return m_Normal; } }
-        public Collider thisCollider { get { return m_This; } }
-        public Collider otherCollider { get { return m_Other; } }
     }
 
     /// <summary>What OnCollisionEnter receives: the other collider and the contact.</summary>
@@ -140,7 +136,6 @@ namespace UnityEngine
                 return rb != null ? rb.gameObject : m_Collider.gameObject;
             }
         }
-        public Transform transform { get { return gameObject.transform; } }
         public ContactPoint[] contacts { get { return m_Contacts; } }
     }
 
@@ -150,10 +145,7 @@ namespace UnityEngine
 
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
-        public float distance { get; set; }
         public Collider collider { get { return m_Collider; } }
-        public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
-        public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
     }
 
     /// <summary>Ray casts and the physics step (moves rigidbodies, sends enter events of new overlaps).</summary>
@@ -161,14 +153,12 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
         /// <summary>A collider in world space: an oriented box (axes, half) or a sphere (radius).</summary>
         internal struct Shape
         {
-            public Collider collider;
             public Vector3 center;
             public Vector3[] axes;
             public Vector3 half;
@@ -187,16 +177,6 @@ namespace UnityEngine
                     q += axes[i] * Mathf.Clamp(Vector3.Dot(rel, axes[i]), -half[i], half[i]);
                 return q;
             }
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-        {
-            return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
         }
 
         /// <summary>Nearest hit within maxDistance of an active, enabled collider whose layer is in the mask.</summary>
@@ -221,7 +201,7 @@ namespace UnityEngine
                 {
                     best = t;
                     found = true;
-                    hitInfo = new RaycastHit { m_Collider = c, point = o + d * t, normal = n, distance = t };
+                    hitInfo = new RaycastHit { m_Collider = c, point = o + d * t, normal = n };
                 }
             }
             return found;
@@ -420,8 +400,8 @@ namespace UnityEngine
                     }
                     else
                     {
-                        events.Add(() => Send(a, ra, "OnCollisionEnter", MakeCollision(a, b, point, normal)));
-                        events.Add(() => Send(b, rb, "OnCollisionEnter", MakeCollision(b, a, point, -normal)));
+                        events.Add(() => Send(a, ra, "OnCollisionEnter", MakeCollision(b, point, normal)));
+                        events.Add(() => Send(b, rb, "OnCollisionEnter", MakeCollision(a, point, -normal)));
                     }
                 }
             touching = now;
@@ -429,9 +409,9 @@ namespace UnityEngine
                 e();
         }
 
-        static Collision MakeCollision(Collider self, Collider other, Vector3 point, Vector3 normal)
+        static Collision MakeCollision(Collider other, Vector3 point, Vector3 normal)
         {
-            var cp = new ContactPoint { m_Point = point, m_Normal = normal, m_This = self, m_Other = other };
+            var cp = new ContactPoint { m_Point = point, m_Normal = normal };
             return new Collision { m_Collider = other, m_Contacts = new[] { cp } };
         }
 

@@ -39,8 +39,6 @@ namespace UnityEngine
     /// <summary>2D image asset.</summary>
     public class Texture2D : Texture
     {
-        public Texture2D() { }
-
         public Texture2D(int width, int height) { }
     }
 
@@ -53,8 +51,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         private readonly string content;
-
-        public TextAsset() : this(string.Empty) { }
 
         public TextAsset(string text)
         {
@@ -177,12 +173,6 @@ namespace UnityEngine
             set { shared = value; instanced = true; }
         }
 
-        public Material[] materials
-        {
-            get { return new[] { material }; }
-            set { material = value.Length > 0 ? value[0] : null; }
-        }
-
         protected internal override void OnAfterClone(Object source)
         {
             base.OnAfterClone(source);
@@ -273,27 +263,15 @@ namespace UnityEngine
     {
         public float startLifetime = 5f;
         public int emitted;
-        public bool isPlaying;
 
         public void Emit(int count)
         {
             emitted += count;
-        }
-
-        public void Play()
-        {
-            isPlaying = true;
-        }
-
-        public void Stop()
-        {
-            isPlaying = false;
         }
     }
 
     /// <summary>3D text.</summary>
     public class TextMesh : Component
     {
-        public string text = string.Empty;
     }
 }

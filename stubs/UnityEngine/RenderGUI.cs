@@ -6,15 +6,7 @@ namespace UnityEngine
     /// <summary>Where text sits in its rectangle.</summary>
     public enum TextAnchor
     {
-        UpperLeft,
-        UpperCenter,
-        UpperRight,
-        MiddleLeft,
-        MiddleCenter,
-        MiddleRight,
-        LowerLeft,
-        LowerCenter,
-        LowerRight
+        MiddleCenter = 4
     }
 
     /// <summary>Look of a GUI element.</summary>
@@ -73,11 +65,6 @@ namespace UnityEngine
         public static bool Button(Rect position, string text)
         {
             return clicks.Remove(text ?? string.Empty);
-        }
-
-        public static bool Button(Rect position, string text, GUIStyle style)
-        {
-            return Button(position, text);
         }
 
         public static bool Button(Rect position, Texture image, GUIStyle style)

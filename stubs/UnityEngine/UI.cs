@@ -27,16 +27,7 @@ namespace UnityEngine.UI
     /// <summary>UI image of a sprite, optionally filled.</summary>
     public class Image : Graphic
     {
-        public enum Type
-        {
-            Simple,
-            Sliced,
-            Tiled,
-            Filled
-        }
-
         public Sprite sprite;
-        public Type type;
         public float fillAmount = 1f;
         public int fillOrigin;
     }

@@ -34,7 +34,8 @@ namespace UnityEngine
         {
             public string relativePath;
             public Type type;
-            public string propertyName;
+            public FieldInfo field;
+            public PropertyInfo property;
             public AnimationCurve curve;
         }
 
@@ -66,7 +67,11 @@ namespace UnityEngine
         /// </summary>
         public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
         {
-            curves.Add(new Curve { relativePath = relativePath, type = type, propertyName = propertyName, curve = curve });
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            FieldInfo field = type.GetField(propertyName, flags);
+            PropertyInfo property = field == null ? type.GetProperty(propertyName, flags) : null;
+            if (field != null || property != null)
+                curves.Add(new Curve { relativePath = relativePath, type = type, field = field, property = property, curve = curve });
         }
     }
 
@@ -251,27 +256,16 @@ namespace UnityEngine
         /// <summary>Writes a curve's value into its field or property (a bool is true when not 0).</summary>
         private void Write(AnimationClip.Curve curve, float value)
         {
-            Transform target = transform;
-            if (!string.IsNullOrEmpty(curve.relativePath))
-                foreach (var part in curve.relativePath.Split('/'))
-                    if (target != null)
-                        target = target.Find(part);
-            if (target == null)
-                return;
-            Component component = target.gameObject.components.Find(curve.type.IsInstanceOfType);
+            Transform target = string.IsNullOrEmpty(curve.relativePath) ? transform : transform.Find(curve.relativePath);
+            Component component = target == null ? null : target.gameObject.components.Find(curve.type.IsInstanceOfType);
             if (component == null)
                 return;
-            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-            FieldInfo field = curve.type.GetField(curve.propertyName, flags);
-            PropertyInfo property = field == null ? curve.type.GetProperty(curve.propertyName, flags) : null;
-            Type valueType = field != null ? field.FieldType : property != null ? property.PropertyType : null;
-            if (valueType == null)
-                return;
+            Type valueType = curve.field != null ? curve.field.FieldType : curve.property.PropertyType;
             object boxed = valueType == typeof(bool) ? (object)(value != 0f) : value;
-            if (field != null)
-                field.SetValue(component, boxed);
+            if (curve.field != null)
+                curve.field.SetValue(component, boxed);
             else
-                property.SetValue(component, boxed);
+                curve.property.SetValue(component, boxed);
         }
 
         private void Fire(AnimationEvent evt)

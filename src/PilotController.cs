@@ -1,12 +1,19 @@
 using UnityEngine;
 
 /// <summary>
-/// The pilot avatar: sets the Animator parameters that the Avatar*State behaviours consume.
+/// The pilot avatar: sets the Animator parameters that the Avatar*State behaviours consume, and
+/// hands the IK weights to the Animator's IK pass (hands on the guns, head turned to the look target).
 /// partState 1 is the flight part, 2 the shooting part; idleStatus 1 is the thinking idle.
 /// </summary>
 public class PilotController : MonoBehaviour
 {
     public Animator animator;
+    public Transform leftHandTarget;
+    public Transform rightHandTarget;
+    public Transform lookTarget;
+    private float ikWeight;
+    private bool handsIK;
+    private bool lookIK;
 
     void Awake()
     {
@@ -55,5 +62,28 @@ public class PilotController : MonoBehaviour
 
     public void IKState(float weight, bool hands, bool look)
     {
+        ikWeight = weight;
+        handsIK = hands;
+        lookIK = look;
+    }
+
+    /// <summary>A goal whose target is not set stays at weight 0.</summary>
+    void OnAnimatorIK(int layerIndex)
+    {
+        HandIK(AvatarIKGoal.LeftHand, leftHandTarget);
+        HandIK(AvatarIKGoal.RightHand, rightHandTarget);
+        if (lookTarget != null)
+        {
+            animator.SetLookAtWeight(lookIK ? ikWeight : 0f);
+            animator.SetLookAtPosition(lookTarget.position);
+        }
+    }
+
+    void HandIK(AvatarIKGoal goal, Transform target)
+    {
+        if (target == null)
+            return;
+        animator.SetIKPositionWeight(goal, handsIK ? ikWeight : 0f);
+        animator.SetIKPosition(goal, target.position);
     }
 }

@@ -32,12 +32,20 @@ public class FlightTests
     }
 
     [Fact]
-    public void SteersWithinRadiusAndRecordsTheWayBack()
+    public void SteersWithinRadiusRecordsTheWayBackAndThePilotTakesTheGuns()
     {
         TestEnv.Fresh();
-        var level = new FlightLevel().Start();
+        var level = new FlightLevel();
+        // The pilot starts in its reaction; after its delay the hands take the guns until the autopilot's relax.
+        level.pilot.GetComponent<Animator>().AddState("Reaction", new AvatarReactionState());
+        level.pilot.leftHandTarget = level.Obj("LeftGrip", level.pilot.transform).transform;
+        level.pilot.rightHandTarget = level.Obj("RightGrip", level.pilot.transform).transform;
+        level.Start();
         level.Look(level.head.transform.position + new Vector3(1, 1, 1));
-        Engine.Run(16f);
+        Engine.Run(1.5f);
+        Assert.Equal(0.5f, level.pilot.animator.GetIKPositionWeight(AvatarIKGoal.RightHand));
+        Engine.Run(14.5f);
+        Assert.Equal(0f, level.pilot.animator.GetIKPositionWeight(AvatarIKGoal.RightHand));
         Vector3 local = level.container.transform.localPosition;
         Assert.InRange(local.x, 2.5f, 3f);
         Assert.InRange(local.y, 2.5f, 3f);

@@ -1,8 +1,11 @@
-// Stand-in for the engine: the Animator state machine with its parameters and state behaviours.
+// Stand-in for the engine: the Animator state machine with its parameters, state behaviours and
+// IK pass (the IK solve is the engine's; the stand-in keeps the weights it is given).
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    public enum AvatarIKGoal { LeftHand = 2, RightHand = 3 }
+
     /// <summary>Information about the current state, passed to state behaviours.</summary>
     public struct AnimatorStateInfo
     {
@@ -45,6 +48,7 @@ namespace UnityEngine
         private Dictionary<string, bool> bools = new Dictionary<string, bool>();
         private Dictionary<string, float> floats = new Dictionary<string, float>();
         private List<string> played = new List<string>();
+        private Dictionary<AvatarIKGoal, float> ikWeights = new Dictionary<AvatarIKGoal, float>();
 
         /// <summary>Host side: the state the animator is in (null before it entered one).</summary>
         public string currentState { get; private set; }
@@ -53,6 +57,33 @@ namespace UnityEngine
         public List<string> Played
         {
             get { return played; }
+        }
+
+        /// <summary>Host side: the look-at weight last set in the IK pass.</summary>
+        public float lookAtWeight { get; private set; }
+
+        public void SetIKPositionWeight(AvatarIKGoal goal, float value)
+        {
+            ikWeights[goal] = value;
+        }
+
+        public float GetIKPositionWeight(AvatarIKGoal goal)
+        {
+            float v;
+            return ikWeights.TryGetValue(goal, out v) ? v : 0f;
+        }
+
+        public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition)
+        {
+        }
+
+        public void SetLookAtWeight(float weight)
+        {
+            lookAtWeight = weight;
+        }
+
+        public void SetLookAtPosition(Vector3 lookAtPosition)
+        {
         }
 
         /// <summary>Host side: adds a state with its behaviours; the first one added is the entry state.</summary>
@@ -125,11 +156,13 @@ namespace UnityEngine
                 }
             }
             List<StateMachineBehaviour> list;
-            if (currentState == null || !states.TryGetValue(currentState, out list))
-                return;
-            var info = new AnimatorStateInfo();
-            foreach (var b in list.ToArray())
-                b.OnStateUpdate(this, info, 0);
+            if (currentState != null && states.TryGetValue(currentState, out list))
+            {
+                var info = new AnimatorStateInfo();
+                foreach (var b in list.ToArray())
+                    b.OnStateUpdate(this, info, 0);
+            }
+            Engine.SendMessage(gameObject, "OnAnimatorIK", 0);
         }
 
         protected internal override void OnAfterClone(Object source)
@@ -143,6 +176,7 @@ namespace UnityEngine
             bools = new Dictionary<string, bool>(src.bools);
             floats = new Dictionary<string, float>(src.floats);
             played = new List<string>();
+            ikWeights = new Dictionary<AvatarIKGoal, float>();
         }
     }
 }

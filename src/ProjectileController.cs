@@ -32,25 +32,27 @@ public class ProjectileController : MonoBehaviour
     /// </summary>
     public void GetProjectile(Transform barrel, float maxDistance, float speed)
     {
-        TurretProjectile projectile = null;
-        for (int i = 0; i < turretProjectiles.Count; i++)
-        {
-            if (turretProjectiles[i] != null && !turretProjectiles[i].gameObject.activeSelf)
-            {
-                projectile = turretProjectiles[i];
-                break;
-            }
-        }
-        if (projectile == null)
-        {
-            GameObject go = Instantiate(turretProjectilePrefab, barrel.position, barrel.rotation) as GameObject;
-            projectile = go.GetComponent<TurretProjectile>();
-            turretProjectiles.Add(projectile);
-        }
+        TurretProjectile projectile = FreeProjectile(turretProjectiles, turretProjectilePrefab, barrel);
         projectile.transform.position = barrel.position;
         projectile.transform.rotation = barrel.rotation;
         projectile.gameObject.SetActive(true);
         projectile.myStart(maxDistance, speed);
+    }
+
+    /// <summary>
+    /// A hidden projectile of the pool, else a new one made from the prefab at the barrel.
+    /// </summary>
+    static T FreeProjectile<T>(List<T> pool, GameObject prefab, Transform barrel) where T : Component
+    {
+        for (int i = 0; i < pool.Count; i++)
+        {
+            if (pool[i] != null && !pool[i].gameObject.activeSelf)
+                return pool[i];
+        }
+        GameObject go = Instantiate(prefab, barrel.position, barrel.rotation) as GameObject;
+        T projectile = go.GetComponent<T>();
+        pool.Add(projectile);
+        return projectile;
     }
 
     /// <summary>
@@ -72,21 +74,7 @@ public class ProjectileController : MonoBehaviour
     /// </summary>
     public void GetDroneProjectile(Transform barrel, ParticleSystem trail, Vector3 targetPosition, float flyTime, float damage)
     {
-        ObstacleObject rocket = null;
-        for (int i = 0; i < droneProjectiles.Count; i++)
-        {
-            if (droneProjectiles[i] != null && !droneProjectiles[i].gameObject.activeSelf)
-            {
-                rocket = droneProjectiles[i];
-                break;
-            }
-        }
-        if (rocket == null)
-        {
-            GameObject go = Instantiate(droneProjectilePrefab, barrel.position, barrel.rotation) as GameObject;
-            rocket = go.GetComponent<ObstacleObject>();
-            droneProjectiles.Add(rocket);
-        }
+        ObstacleObject rocket = FreeProjectile(droneProjectiles, droneProjectilePrefab, barrel);
         rocket.damage = (int)damage;
         rocket.transform.position = barrel.position;
         rocket.transform.rotation = barrel.rotation;

@@ -344,17 +344,8 @@ public class FlightLevel
     /// <summary>Enemy prefabs of the way back: a drone, the captain and the boss.</summary>
     void BuildPrefabs()
     {
-        dronePrefab = Prefab("Drone");
-        var body = Obj("DroneBody", dronePrefab.transform, 8);
-        body.AddComponent<SphereCollider>().radius = 1.5f;
-        var drone = body.AddComponent<DroneScript>();
-        drone.main = dronePrefab.transform;
-        drone.flyCurve = AnimationCurve.EaseInOut(0, 0, 1, 1);
-        drone.catchTime = 1f;
-        drone.shootPeriod = 2f;
-        drone.barrelPoint = Obj("Barrel", body.transform).transform;
-        Enemy(body, EnemyType.Drone, 2);
-        Obstacle(body, 0, false).mainObject = dronePrefab;
+        dronePrefab = DronePrefab("Drone", 1.5f, 2f, EnemyType.Drone, 2);
+        Obstacle(dronePrefab.transform.GetChild(0).gameObject, 0, false).mainObject = dronePrefab;
         game.dronPrefab = dronePrefab;
 
         capPrefab = Chaser("Captain", EnemyType.Captain, 20);
@@ -372,6 +363,22 @@ public class FlightLevel
         bf.voicePrepareToShoot = new AudioClip("prepare");
         bf.TrapDestroy = new AudioClip("trapDestroy");
         Resources.Register("BossFightSounds", bfs);
+    }
+
+    /// <summary>An enemy flown by a DroneScript: its body on the enemy layer, shooting from a barrel.</summary>
+    public GameObject DronePrefab(string name, float radius, float shootPeriod, EnemyType type, int hp)
+    {
+        var prefab = Prefab(name);
+        var body = Obj(name + "Body", prefab.transform, 8);
+        body.AddComponent<SphereCollider>().radius = radius;
+        var ai = body.AddComponent<DroneScript>();
+        ai.main = prefab.transform;
+        ai.flyCurve = AnimationCurve.EaseInOut(0, 0, 1, 1);
+        ai.catchTime = 1f;
+        ai.shootPeriod = shootPeriod;
+        ai.barrelPoint = Obj("Barrel", body.transform).transform;
+        Enemy(body, type, hp);
+        return prefab;
     }
 
     /// <summary>Captain or boss: follows the ship's path and launches rockets at it.</summary>

@@ -43,17 +43,7 @@ public class TutorialTests
         var points = level.settings.testPathBack.waypoints;
         for (int i = 0; i < points.Length; i++)
             points[i].position = new Vector3(0, 0, 3201f - 20f * i);
-        var defender = level.Prefab("Defender");
-        var body = level.Obj("DefenderBody", defender.transform, 8);
-        body.AddComponent<SphereCollider>().radius = 2f;
-        var ai = body.AddComponent<DroneScript>();
-        ai.main = defender.transform;
-        ai.flyCurve = AnimationCurve.EaseInOut(0, 0, 1, 1);
-        ai.catchTime = 1f;
-        ai.shootPeriod = 4f;
-        ai.barrelPoint = level.Obj("Barrel", body.transform).transform;
-        level.Enemy(body, EnemyType.Defender, 1050);
-        level.game.defenderPrefab = defender;
+        level.game.defenderPrefab = level.DronePrefab("Defender", 2f, 4f, EnemyType.Defender, 1050);
         return level;
     }
 

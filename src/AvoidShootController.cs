@@ -241,8 +241,9 @@ public class AvoidShootController : MonoBehaviour {
         isCanShoot = false;
         if (mark_VR != null)
         {
-            // Any pending rocket or plasma lock is released, and its target returned to layer 8.
-            mark_VR.transform.parent.gameObject.layer = 8;
+            // Any pending rocket or plasma lock is released, and its target returned to layer 8. A
+            // boss's mark sits on its damage target, so the layer goes back on the boss's collider.
+            mark_VR.transform.parent.GetComponentInParent<Collider>().gameObject.layer = 8;
             Destroy(mark_VR);
         }
         ActivateGun((GunType)neededWeapon); 
@@ -868,14 +869,14 @@ public class AvoidShootController : MonoBehaviour {
         SoundController.GetInstance().Play(SoundTypes.EnemyLocked);
     }
     /// <summary>
-    /// Only one GearVR mark exists at a time. The previous target is returned to layer 8 before the
-    /// new one is marked.
+    /// Only one GearVR mark exists at a time. The previous target (the collider that was locked) is
+    /// returned to layer 8 before the new one is marked.
     /// </summary>
     private void MarkTarget_GearVR(Transform target)
     {
         if (mark_VR != null)
          {
-             mark_VR.transform.parent.gameObject.layer = 8;
+             mark_VR.transform.parent.GetComponentInParent<Collider>().gameObject.layer = 8;
              Destroy(mark_VR);
          }
         {

@@ -255,7 +255,7 @@ public class FadeScript : MonoBehaviour {
 			SoundController.GetInstance().FadeOutAmbient(1);
 			SoundController.GetInstance().Play(SoundTypes.Teleport_out);
 		}
-		if (FindObjectOfType<SceneSettings>().tutorScene) yield return new WaitForSeconds(startDelay);
+		if (FindObjectOfType<SceneSettings>()!=null && FindObjectOfType<SceneSettings>().tutorScene) yield return new WaitForSeconds(startDelay);
 
 		// In GearVR mode the OVR screen fade does the reveal, so the small sphere is hidden to
 		// keep two fades from stacking.

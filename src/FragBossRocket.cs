@@ -38,7 +38,7 @@ public class FragBossRocket : MonoBehaviour {
                 boss.frags[i].SetActive(true);
                 // Frags are reset to 2 hp each time they are released.
                 boss.frags[i].GetComponent<EnemyScript>().hp = 2;
-                boss.gameObject.layer = 8;
+                boss.frags[i].layer = 8;
                 boss.frags[i].GetComponent<ObstacleObject>().CollisionSound = SoundTypes.CollideBomb;
             }
             fragContainer.GetComponent<Animation>()["FragRocket"].speed = 1f / animeTime;

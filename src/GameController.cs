@@ -337,7 +337,7 @@ public class GameController : MonoBehaviour {
                     ArtifactsController.artefactUsed = true;
                     SoundController.GetInstance().Play(SoundTypes.Heal);
                     SoundController.GetInstance().Play(VoiceType.UseArtefact4);
-                    energyAmount += Mathf.CeilToInt(energyAmountMax * 0.5f);
+                    energyAmount = Mathf.CeilToInt(energyAmountMax * 0.5f);
                     UpdateHpBar();
                 }else{
                     Die();
@@ -767,8 +767,7 @@ public class GameController : MonoBehaviour {
                     StartMoveAfterHealTutor();
                 ScoreManager.GetInstance().AddScrapsChange("Healing");
                 RemoveScrapsWithEffect(healingCost);
-                // Unlike Heal, this adds without clamping, so energy can exceed the maximum.
-                energyAmount += healingPower;
+                energyAmount = Mathf.Clamp(energyAmount + healingPower, 0, energyAmountMax);
                 UpdateHpBar();
                 SoundController.GetInstance().PlayUI(SoundController.GetInstance().Heal_UI);
             }
@@ -1266,7 +1265,7 @@ public class GameController : MonoBehaviour {
             }
         }
         // The H key skips the heal tutorial step.
-        if (Input.GetKeyDown(KeyCode.H))
+        if (Input.GetKeyDown(KeyCode.H) && moveController.settings.tutorScene && tutorSceneCurStep == TutorSceneStep.Heal)
         {
             StartMoveAfterHealTutor();
         }

@@ -97,11 +97,11 @@ public class GearVR_cursorCanvas : MonoBehaviour
         }
         else
         {
-            // Below 10 only the first digit is set; the second image keeps its enabled state but
-            // loses its sprite.
+            // Below 10 only the first digit is shown; the second image is hidden with no sprite.
             if (secondDigitImage!=null)
             {
                 secondDigitImage.sprite = null;
+                secondDigitImage.enabled = false;
             }
             firstDigitImage.sprite = numbers[amount];
             firstDigitImage.enabled = true;

@@ -53,6 +53,7 @@ public class LaserScript : MonoBehaviour
             {
                 _myTrans.Rotate(Vector3.forward, rotationSpeed*Time.deltaTime);
             }
+            laser.SetPosition(1, point2Trans.localPosition);
             RaycastHit hitInfo = new RaycastHit();
             if (Physics.Linecast(point1Trans.position, point2Trans.position, out hitInfo))
             {

@@ -62,12 +62,13 @@ public class MoveContainerScripts : MonoBehaviour {
         Color curCol = startCol;
         float alpha = curCol.a;
 
-        // The last step can fall at a slightly negative time, which still lerps to about 0.
         while (time >= 0) {
             curCol.a = Mathf.Lerp(0, alpha, (time / timer));
             tunMat.SetColor(Shader.PropertyToID("_TintColor"), curCol);
             yield return new WaitForEndOfFrame();
             time -= Time.deltaTime;
         }
+        curCol.a = 0;
+        tunMat.SetColor(Shader.PropertyToID("_TintColor"), curCol);
     }
 }

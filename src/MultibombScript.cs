@@ -30,8 +30,9 @@ public class MultibombScript : MonoBehaviour {
         float time = 10f;
         float dist = Mathf.Abs(transform.position.z - moveObject.target.position.z);
         // Seconds for the ship at top speed to come within 70% of a piece's damage radius; uses
-        // pieces[0] for all pieces.
-        time = (dist - (pieces[0].GetComponent<BombScript>().staticDamageRadius*0.7f)) / FindObjectOfType<MoveShip>().maxSpeed;
+        // the first piece still there for all pieces.
+        GameObject piece = System.Array.Find(pieces, p => p != null);
+        time = (dist - (piece.GetComponent<BombScript>().staticDamageRadius*0.7f)) / FindObjectOfType<MoveShip>().maxSpeed;
         return time;
     }
 
@@ -48,6 +49,8 @@ public class MultibombScript : MonoBehaviour {
             
             foreach (var item in pieces)
             {
+                // A piece already destroyed by a collision is skipped.
+                if (item == null) continue;
                 item.GetComponent<Rigidbody>().isKinematic = false;
                 // Each piece is pushed and spun away from the centre, harder the farther it sits,
                 // then armed with the computed delay.

@@ -51,9 +51,9 @@ public class RotateDinamicObject : MonoBehaviour
 
     IEnumerator Move_C()
     {
-        // Each run restarts the shared timer and eases from the stored start pose to currentPoint
-        // over Time seconds. With Time 2, after 1 s the default curve gives 0.5, the midpoint.
-        timer = 0f;
+        // Each run keeps its own timer and eases from the stored start pose to currentPoint over
+        // Time seconds. With Time 2, after 1 s the default curve gives 0.5, the midpoint.
+        float timer = 0f;
         while (timer < Time)
         {
             yield return new WaitForEndOfFrame();

@@ -59,8 +59,8 @@ public class SoundController : MonoBehaviour
     public AudioClip Heal_UI_Fail;
 
     /// <summary>
-    /// Last instance whose Awake ran; a later copy in a loaded scene replaces it here but the
-    /// earlier object is kept alive.
+    /// Last instance whose Awake ran; a later copy in a loaded scene replaces it here and the
+    /// earlier object is destroyed.
     /// </summary>
     private static SoundController _inst;
 
@@ -77,8 +77,9 @@ public class SoundController : MonoBehaviour
 
     private void Awake()
     {
-        // Overwrites any previous instance, so the newest SoundController to wake up becomes the
+        // Replaces any previous instance, so the newest SoundController to wake up becomes the
         // one GetInstance returns.
+        if (_inst != null && _inst != this) Destroy(_inst.gameObject);
         _inst = this;
         // Keeps the sounds alive across scene loads so ambient playback and mixer settings carry
         // over.

@@ -85,11 +85,14 @@ public class UIColliderController : MonoBehaviour
     private static Dictionary<string, int> freemiumCounters;
     #endregion
 
+    void OnEnable()
+    {
+        // Unsubscribed in OnDisable, so an object that is re-enabled subscribes again.
+        OVRTouchpad.TouchHandler += HandleTouchHandler;
+    }
+
     void Awake()
     {
-        // Unsubscribed in OnDisable; an object that is re-enabled without a new Awake stays
-        // unsubscribed.
-        OVRTouchpad.TouchHandler += HandleTouchHandler;
         Debug.Log("On touchpud");
 
         _shootUI = this;

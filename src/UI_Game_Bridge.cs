@@ -47,11 +47,13 @@ public class UI_Game_Bridge : MonoBehaviour {
         return ui_mini_Game;
     }        
 
+    void OnEnable() {
+        // Removed in OnDisable, so a disable and enable cycle subscribes again.
+        OVRTouchpad.TouchHandler += HandleTouchHandler;
+    }
+
     void Awake() {
 
-        // Subscribed in Awake but removed in OnDisable, so a disable and enable cycle leaves the
-        // touchpad handler unhooked.
-        OVRTouchpad.TouchHandler += HandleTouchHandler;
         Debug.Log("On touchpud");
 
         ui_mini_Game = this;
@@ -134,14 +136,16 @@ public class UI_Game_Bridge : MonoBehaviour {
         // current progress as it is.
         if (Physics.Raycast(ray, out hit, 1000f, mask) && GameController.miniGamePlayNow)
         {
-           
+            // A gaze that moves straight onto another dot or button drops the old one's charge.
+            if (selectedObject != null && selectedObject != hit.collider.GetComponent<DotGO>())
+                OffProgressBar();
+
             switch (hit.collider.tag)
             {
 
                 case "DotGO":
                     // The first frame on a dot only records it. The charge starts on the following
-                    // frames. The code does not clear selectedObject when the gaze moves to
-                    // another dot without first crossing a UI_Panel.
+                    // frames.
                     if (selectedObject != null)
                     {
                         if (firstSelected == null)
@@ -414,8 +418,8 @@ public class UI_Game_Bridge : MonoBehaviour {
     }
 
     /// <summary>
-    /// A time of -1 means no limit; the text is hidden and the timeLimit left over from before is
-    /// kept.
+    /// A time of -1 means no limit; the text is hidden and the countdown left over from before is
+    /// stopped.
     /// </summary>
     public void InitTimer(int time) {
         if (time != -1)
@@ -429,6 +433,8 @@ public class UI_Game_Bridge : MonoBehaviour {
         else
         {
             BridgeMainGame.bridgeMiniGame.timerText[gameControll.miniGameLevel].gameObject.SetActive(false);
+            timeLimit = 0;
+            brutforceOnce = false;
         } 
     }
 

@@ -50,7 +50,7 @@ public class triggetScript : MonoBehaviour
 
 				meteors[i].AddForce(forceVector * Random.Range(minForce, maxForce), ForceMode.VelocityChange);
 
-				Destroy(meteors[i], 20.0f);
+				Destroy(meteors[i].gameObject, 20.0f);
 			}
 
 			yield return new WaitForSeconds(Random.Range(0.3f, 0.5f));

@@ -142,6 +142,12 @@ public class AccountTests
         Assert.False(a.zr.CheckIsPaid());
         Assert.False(a.zr.CheckIsMember());
         Assert.False(a.zr.CanLoadLevel());
+
+        // The scene that holds the account object loads again: its copy goes, the first one stays.
+        GameObject twin = (GameObject)UnityEngine.Object.Instantiate(a.zr.gameObject);
+        Engine.Step();
+        Assert.Same(a.zr, ZalsaRix2.instance);
+        Assert.False(twin);
     }
 
     [Fact]

@@ -29,6 +29,12 @@ public class CockpitTests
         swing.firstPoint.rotation = Quaternion.Euler(0, 90, 0);
         swing.secondPoint = TestEnv.Make("Closed").transform;
         swing.Interval = 3f;
+        // A hatch on the default interval, which equals its swing time.
+        var hatch = TestEnv.Make("Hatch");
+        var hatchSwing = hatch.AddComponent<RotateDinamicObject>();
+        hatchSwing.movement = true;
+        hatchSwing.firstPoint = swing.firstPoint;
+        hatchSwing.secondPoint = swing.secondPoint;
 
         var fan = TestEnv.Make("Fan").AddComponent<SimpleRotation>();
         fan.rotationSpeed = 90f;
@@ -58,6 +64,8 @@ public class CockpitTests
         Engine.Run(1.1f);
         Assert.Equal(new Vector3(0, 0, 10), door.transform.position);
         Assert.InRange(door.transform.eulerAngles.y, 89.9f, 90.1f);
+        // The hatch has just turned back from the open pose.
+        Assert.InRange(hatch.transform.position.z, 9f, 10f);
         // The next swing, a second later, heads back to the closed pose.
         Engine.Run(2f);
         Assert.InRange(door.transform.position.z, 4f, 6f);

@@ -63,4 +63,30 @@ public class FlightBossTests
         Assert.Contains(level.sound.Teleport_in, level.sound.PlayerSourse.Played);
         Assert.Equal("", FlightLevel.Errors());
     }
+
+    [Fact]
+    public void ShotBossRocketReleasesItsFragsAsTargets()
+    {
+        TestEnv.Fresh();
+        var level = new FlightLevel();
+        var rocket = level.Obj("BossRocket", level.root.transform);
+        rocket.AddComponent<BossRocket>();
+        var body = level.Obj("RocketBody", rocket.transform, 8);
+        var shot = level.Enemy(body, EnemyType.Rocket, 1);
+        var container = level.Obj("Frags", rocket.transform);
+        container.AddComponent<Animation>().AddClip(new AnimationClip("FragRocket", 1f), "FragRocket");
+        body.AddComponent<FragBossRocket>().fragContainer = container;
+        var frag = level.Obj("Frag", container.transform);
+        level.Enemy(frag, EnemyType.Rocket, 2);
+        level.Obstacle(frag, 1, true);
+        rocket.GetComponent<BossRocket>().frags = new[] { frag };
+
+        level.Start();
+        Assert.False(frag.activeSelf);
+        shot.Kill();
+        Assert.False(body.activeSelf);
+        Assert.True(frag.activeSelf);
+        Assert.Equal(8, frag.layer);
+        Assert.Equal(0, rocket.layer);
+    }
 }

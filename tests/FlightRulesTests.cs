@@ -77,14 +77,14 @@ public class FlightRulesTests
         ArtifactsController.selectedArtifact = 1;
         level.Start();
         level.game.GetDamage(12, Vector3.zero, Vector3.up);
-        // 10 - 12, then half the maximum back.
-        Assert.Equal(3, level.game.energyAmount);
+        // 10 - 12, then revived at half the maximum.
+        Assert.Equal(5, level.game.energyAmount);
         Assert.True(ArtifactsController.artefactUsed);
         Assert.False(GameController.ShipDie);
         Assert.Contains(level.sound.Voice_UseArtefact4, level.sound.VoiceSourse.Played);
-        level.game.GetDamage(3, Vector3.zero, Vector3.up);
+        level.game.GetDamage(5, Vector3.zero, Vector3.up);
         Assert.True(GameController.ShipDie);
-        Assert.Equal(ScoreManager.GetInstance().agilityBonus - 1500, ScoreManager.GetInstance().GetScore(ScoreType.Agility));
+        Assert.Equal(ScoreManager.GetInstance().agilityBonus - 1700, ScoreManager.GetInstance().GetScore(ScoreType.Agility));
     }
 
     [Fact]

@@ -167,10 +167,10 @@ public class FlightTests
         var multi = body.AddComponent<MultibombScript>();
         multi.moveObject = chaser;
         multi.force = 1f;
-        multi.pieces = new GameObject[2];
-        for (int i = 0; i < 2; i++)
+        multi.pieces = new GameObject[3];
+        for (int i = 0; i < 3; i++)
         {
-            var piece = Put(level, "Piece" + i, mover, mover.transform.position + new Vector3(i * 0.6f - 0.3f, 0, 0));
+            var piece = Put(level, "Piece" + i, mover, mover.transform.position + new Vector3(i * 0.6f - 0.9f, 0, 0));
             piece.AddComponent<SphereCollider>().radius = 0.5f;
             var rb = piece.AddComponent<Rigidbody>();
             rb.isKinematic = true;
@@ -180,9 +180,11 @@ public class FlightTests
             multi.pieces[i] = piece;
         }
         level.Start();
+        // The first piece is already gone, as after a collision.
+        Object.Destroy(multi.pieces[0]);
         Engine.Run(2f);
         Assert.False(body.activeSelf);
-        Assert.All(multi.pieces, p => Assert.True(p.GetComponent<BombScript>().isCanDetonate));
+        Assert.All(multi.pieces.Skip(1), p => Assert.True(p.GetComponent<BombScript>().isCanDetonate));
         Assert.Equal(10, level.game.energyAmount);
         Engine.Run(6f);
         Assert.Equal(6, level.game.energyAmount);
@@ -204,12 +206,20 @@ public class FlightTests
         laser.point1 = Put(level, "Emitter1", gate, new Vector3(-10, 0, 40));
         level.Enemy(laser.point1, EnemyType.Null, 1);
         laser.point2 = Put(level, "Emitter2", gate, new Vector3(10, 0, 40));
+        // A slow beam that the ship crosses before it burns: its end goes back to the emitter.
+        var slow = Put(level, "SlowLaser", level.settings.Barries, new Vector3(0, 0, 30));
+        var slowLine = slow.AddComponent<LineRenderer>();
+        var slowLaser = slow.AddComponent<LaserScript>();
+        slowLaser.activateTime = 5f;
+        slowLaser.point1 = Put(level, "SlowEmitter1", slow, new Vector3(-10, 0, 30));
+        slowLaser.point2 = Put(level, "SlowEmitter2", slow, new Vector3(10, 0, 30));
         level.Start();
         Engine.Run(2.5f);
         Assert.Equal(6, level.game.energyAmount);
         Assert.False(laser.point1.activeSelf);
         Assert.False(line.enabled);
         Assert.Contains(level.sound.LaserActivate, level.sound.PhysicsSource.Played);
+        Assert.Equal(new Vector3(10, 0, 0), slowLine.GetPosition(1));
         Assert.Equal("", FlightLevel.Errors());
     }
 
@@ -237,6 +247,9 @@ public class FlightTests
         Engine.Run(1f);
         Assert.All(shower.meteors, m => Assert.InRange(m.velocity.magnitude, 49f, 61f));
         Assert.Contains("Was Triger", Debug.Messages);
+        // Twenty seconds after its launch, a meteor is gone.
+        Engine.Run(20f);
+        Assert.All(shower.meteors, m => Assert.False(m.gameObject));
     }
 
     [Fact]

@@ -125,7 +125,7 @@ public class FlightWayBackTests
         level.Start();
         level.StartWayBack();
         Engine.Run(1.5f);
-        level.game.ScrapAmount = 20;
+        level.game.ScrapAmount = 50;
         var enemy = level.Target(EnemyType.Drone, 100);
         Engine.Step();
 
@@ -146,10 +146,14 @@ public class FlightWayBackTests
         Engine.Run(2f);
         Assert.Equal(GunType.Rockets, level.shooter.curGun);
         Assert.Equal(16, enemy.gameObject.layer);
+        Assert.Equal("0", level.cursor.secondDigitImage.sprite.name);
+        // Scrap spent elsewhere leaves a single digit.
+        level.game.ScrapAmount = 20;
         OVRTouchpad.Raise(OVRTouchpad.TouchEvent.SingleTap);
         Engine.Run(1f);
         Assert.Equal("rocket", level.cursor.icon.sprite.name);
         Assert.Equal("4", level.cursor.firstDigitImage.sprite.name);
+        Assert.False(level.cursor.secondDigitImage.enabled);
         Assert.InRange(enemy.hp, 44, 47);
         Assert.Equal("15", level.scrapText.text);
 
@@ -157,6 +161,40 @@ public class FlightWayBackTests
         Engine.Step();
         Assert.Equal(GunType.Gatlings, level.shooter.curGun);
         Assert.True(level.cursor.ammoGutling.gameObject.activeSelf);
+
+        // The shoot panel, switched off and on again, still takes a tap on a filled weapon button.
+        level.panel.enabled = false;
+        Engine.Step();
+        level.panel.enabled = true;
+        level.Look(level.weaponButtons[1].transform.position);
+        Engine.Run(2.5f);
+        OVRTouchpad.Raise(OVRTouchpad.TouchEvent.SingleTap);
+        Engine.Run(2.5f);
+        Assert.Equal(GunType.Rockets, level.shooter.curGun);
+        Assert.Equal("", FlightLevel.Errors());
+    }
+
+    [Fact]
+    public void GearVrPlasmaLockOnTheBossIsReleasedBySwitching()
+    {
+        TestEnv.Fresh();
+        GlobalPointManager.GearVR_Mode = true;
+        var level = WayBack();
+        GlobalPointManager.maxAvaliableLevel = 10;
+        level.game.ScrapAmount = 100;
+        var boss = level.Target(EnemyType.Boss, 3000);
+        boss.tag = "Boss";
+        var core = level.Obj("Core", boss.transform);
+        boss.gameObject.AddComponent<CatchUpScript>().damageTarget = core.transform;
+
+        OVRTouchpad.Raise(OVRTouchpad.TouchEvent.Left);
+        Engine.Run(2f);
+        Assert.Equal(GunType.Special, level.shooter.curGun);
+        Assert.Equal(16, boss.gameObject.layer);
+        OVRTouchpad.Raise(OVRTouchpad.TouchEvent.Right);
+        Engine.Step();
+        Assert.Equal(GunType.Gatlings, level.shooter.curGun);
+        Assert.Equal(8, boss.gameObject.layer);
         Assert.Equal("", FlightLevel.Errors());
     }
 }

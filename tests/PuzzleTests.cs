@@ -309,6 +309,17 @@ public class PuzzleTests
     }
 
     [Fact]
+    public void GazeMovingStraightOntoTheNextDotLinksIt()
+    {
+        var s = Plus();
+        DotGO L = s.Dot(0, 1), D = s.Dot(0, 0);
+        s.Hold(L.transform.position, PuzzleScene.Trigger + 0.1f);
+        s.Hold(D.transform.position, PuzzleScene.Trigger + 0.05f);
+        Assert.True(s.Vertical(0, 0).chip_chip.activeSelf);
+        Assert.Equal("1/3", D.text.text);
+    }
+
+    [Fact]
     public void TimerRunsOutAndTheBigBruteForceLosesEvenWithTheHacker()
     {
         TestEnv.Fresh();
@@ -373,6 +384,8 @@ public class PuzzleTests
         var s = new PuzzleScene(30, 0, 1, 1, 2, 1, 1).AtVault();
         ArtifactsController.selectedArtifact = (int)ArtefactType.Hacker;
         s.Begin();
+        // The later parts have no time limit.
+        s.Bridge.presetParts[1].presets[0].GetComponent<DotsContainer>().time = -1;
         Assert.Equal(Tint(Color.green), s.hackImages[1].color);
         Assert.True(s.artefactIcon.activeSelf);
         Assert.False(s.hackText.activeSelf);
@@ -391,6 +404,8 @@ public class PuzzleTests
         Assert.Equal(Tint(Color.yellow), s.hackImages[1].color);
         Assert.True(s.hackText.activeSelf);
         Assert.False(s.artefactIcon.activeSelf);
+        Assert.False(s.timers[1].gameObject.activeSelf);
+        Assert.Equal(0, s.gaze.GetTimerLimit());
         s.BruteForce();
         Assert.Equal(UI_Game_Bridge.MiniGameResult.Hack, s.gaze.miniGameResult);
         Engine.Run(4.2f);

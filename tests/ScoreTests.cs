@@ -276,9 +276,14 @@ public class ScoreTests
     public void Sound_EachSoundAndVoiceTypeReachesItsSource_AndTheAmbientFades()
     {
         TestEnv.Fresh();
-        SoundController s = BuildSounds();
+        // Each load of a scene that holds the sounds wakes a copy, which replaces the one before.
+        SoundController s = null;
+        Engine.RegisterScene("Level", () => s = BuildSounds());
+        Engine.LoadScene("Level");
+        Engine.LoadScene("Level");
         Engine.Step();
         Assert.Same(s, SoundController.GetInstance());
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<SoundController>());
         AudioSource[] sources = { s.PhysicsSource, s.EnemySource, s.PlayerSourse, s.VoiceSourse, s.ambientSource };
 
         foreach (SoundTypes type in System.Enum.GetValues(typeof(SoundTypes)))

@@ -135,7 +135,8 @@ namespace ZalsaRix
         {
             if (instance != null && instance != this)
             {
-                Destroy(this);
+                Destroy(gameObject);
+                return;
             }
             mainUIgo.gameObject.SetActive(false);
             instance = this;

@@ -194,6 +194,8 @@ namespace UnityEngine
 
         public T GetComponent<T>()
         {
+            if (destroyed)
+                throw new InvalidOperationException("The GameObject '" + name + "' has been destroyed but is still accessed.");
             foreach (Component c in components)
                 if (c is T t)
                     return t;

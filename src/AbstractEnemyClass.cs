@@ -38,7 +38,7 @@ public abstract class AbstractEnemyClass : MonoBehaviour
     private float angle;
     private float oldAngle;
 
-    private float nextCount;
+    private float nextManeuverDelay;
 
     public float shootPeriod = 0.5f;
 
@@ -172,8 +172,8 @@ public abstract class AbstractEnemyClass : MonoBehaviour
             }
 
             // Interval jitters by ±25%: maneuverTime 4 gives 3 to 5 seconds.
-            nextCount = maneuverTime + Random.Range(-maneuverTime / 4, maneuverTime / 4);
-            yield return new WaitForSeconds(nextCount);
+            nextManeuverDelay = maneuverTime + Random.Range(-maneuverTime / 4, maneuverTime / 4);
+            yield return new WaitForSeconds(nextManeuverDelay);
         }
     }
 

@@ -85,13 +85,13 @@ public class AvoidShootController : MonoBehaviour {
         isShooter = false;
         curGun = GunType.Rockets;
         laserSight = gameObject.GetComponent<LineRenderer>();
-        GameObject tmpPref1 = Instantiate(shootEffContrl.flareShotPref, gatlingParticles.transform.position, gatlingParticles.transform.rotation) as GameObject;
-        tmpPref1.transform.SetParent(gatlingParticles.transform.parent);
-        shotFlareGatlingParticle = tmpPref1.GetComponent<ParticleSystem>();
-        GameObject tmpPref2 = Instantiate(shootEffContrl.flareRocketShotPref, Rockets.transform.position, Rockets.transform.rotation) as GameObject;
-        tmpPref2.transform.SetParent(Rockets.transform);
-        tmpPref2.transform.eulerAngles = new Vector3(0f,180f,180f);
-        shotFlareRocketParticle = tmpPref2.GetComponent<ParticleSystem>();
+        GameObject gatlingFlareObj = Instantiate(shootEffContrl.flareShotPref, gatlingParticles.transform.position, gatlingParticles.transform.rotation) as GameObject;
+        gatlingFlareObj.transform.SetParent(gatlingParticles.transform.parent);
+        shotFlareGatlingParticle = gatlingFlareObj.GetComponent<ParticleSystem>();
+        GameObject rocketFlareObj = Instantiate(shootEffContrl.flareRocketShotPref, Rockets.transform.position, Rockets.transform.rotation) as GameObject;
+        rocketFlareObj.transform.SetParent(Rockets.transform);
+        rocketFlareObj.transform.eulerAngles = new Vector3(0f,180f,180f);
+        shotFlareRocketParticle = rocketFlareObj.GetComponent<ParticleSystem>();
         Gatlings.target = _myTrans;
         Rockets.target = _myTrans;
         Special.target = _myTrans;
@@ -505,11 +505,7 @@ public class AvoidShootController : MonoBehaviour {
             Destroy(mark_VR.gameObject);
             mark_VR = null;
         }
-        if (GlobalPointManager.GearVR_Mode)
-        {
-            
-        }
-        else
+        if (!GlobalPointManager.GearVR_Mode)
             yield return new WaitForSeconds(.5f);
         Vector3 startPos;
         if (isShooter)
@@ -529,11 +525,10 @@ public class AvoidShootController : MonoBehaviour {
         }
         if (Target!=null)
         {
-            float lifeTime = 0f;
             // Flight time is fixed at launch from the distance at that moment. Example: 300 units
             // at RocketSpeed 150 gives 2 s. A target that moves is still reached on time, because
             // the Lerp follows its current position.
-            lifeTime = Vector3.Distance(startPos, Target.position) / RocketSpeed;
+            float lifeTime = Vector3.Distance(startPos, Target.position) / RocketSpeed;
             GameObject rocket;
             if (isShooter)
                 rocket = Instantiate(shootEffContrl.RocketPlayerShooterExample, startPos, Quaternion.identity) as GameObject;
@@ -578,8 +573,6 @@ public class AvoidShootController : MonoBehaviour {
     {
         int i = 0;
         float lifeTime = 0.3f;
-        Vector3 rot = Vector3.zero;
-        Vector3 rot1 = Vector3.zero;
         if (CheckTutorSceneStep(TutorSceneStep.GatlingShot))
         {
             GameController.tutorSceneCurStep = TutorSceneStep.SwitchRocket;
@@ -627,10 +620,7 @@ public class AvoidShootController : MonoBehaviour {
     /// </summary>
     IEnumerator GatlingShoot_GearVR()
     {
-        int i = 0;
         float lifeTime = 0.3f;
-        Vector3 rot = Vector3.zero;
-        Vector3 rot1 = Vector3.zero;
 
         gatlingShooting = true;
         if (CheckTutorSceneStep(TutorSceneStep.GatlingShot))
@@ -689,27 +679,27 @@ public class AvoidShootController : MonoBehaviour {
     /// </summary>
     IEnumerator MultyGatling(Vector3 targetPoint, float speed, float lifeTime, Transform target)
     {
-        Vector3 rot = Vector3.zero;
-        Vector3 rot1 = Vector3.zero;
+        Vector3 shotDir0 = Vector3.zero;
+        Vector3 shotDir1 = Vector3.zero;
         int bulletCount = 3;
         shootEffContrl.AddParticleEffect(GatlingPoints[0].position - Gatlings.transform.position, shotFlareGatlingParticle, 1, 4, lifeTime / 2f, Color.white);
         shootEffContrl.AddParticleEffect(GatlingPoints[1].position - Gatlings.transform.position, shotFlareGatlingParticle, 1, 4, lifeTime / 2f, Color.white);
         Vector3 localTargetPoint = Vector3.zero;
-        Vector3 countPos = Vector3.zero;
+        Vector3 impactPos = Vector3.zero;
         if (target != null)
         {
             localTargetPoint = targetPoint - target.position;
         }
         for (int i = 0; i < bulletCount; i++)
         {
-            rot = targetPoint - GatlingPoints[0].position;
-            shootEffContrl.AddDynamicParticleEffect((GatlingPoints[0].position - Gatlings.transform.position), gatlingParticles, 1, rot.normalized * speed, lifeTime);
-            rot1 = targetPoint - GatlingPoints[1].position;
-            shootEffContrl.AddDynamicParticleEffect((GatlingPoints[1].position - Gatlings.transform.position), gatlingParticles, 1, rot1.normalized * speed, lifeTime);
+            shotDir0 = targetPoint - GatlingPoints[0].position;
+            shootEffContrl.AddDynamicParticleEffect((GatlingPoints[0].position - Gatlings.transform.position), gatlingParticles, 1, shotDir0.normalized * speed, lifeTime);
+            shotDir1 = targetPoint - GatlingPoints[1].position;
+            shootEffContrl.AddDynamicParticleEffect((GatlingPoints[1].position - Gatlings.transform.position), gatlingParticles, 1, shotDir1.normalized * speed, lifeTime);
             if (target != null)
             {
-                countPos = target.position + localTargetPoint;
-                shootEffContrl.AddExplosionEffect(countPos, shootEffContrl.gatlingFlareParticle, 1);
+                impactPos = target.position + localTargetPoint;
+                shootEffContrl.AddExplosionEffect(impactPos, shootEffContrl.gatlingFlareParticle, 1);
             }
             yield return new WaitForSeconds(gatlingShootPeriod / bulletCount);
         }
@@ -1113,17 +1103,16 @@ public class AvoidShootController : MonoBehaviour {
     #region TutorSceneController
     private bool CheckTutorSceneStep(TutorSceneStep step)
     {
-        bool check = gameControll.moveController.settings.tutorScene && GameController.tutorSceneCurStep == step;
-        return check;
+        return gameControll.moveController.settings.tutorScene && GameController.tutorSceneCurStep == step;
     }
     /// <summary>
     /// During the tutorial's shot steps this keeps the player from switching away: gatlings are
     /// refused during ShotRocket or ShotPlasma, and rockets during ShotPlasma.
     /// </summary>
-    private bool CorrectTutorShooting(GunType curGun)
+    private bool CorrectTutorShooting(GunType gun)
     {
         bool check = true;
-        switch (curGun)
+        switch (gun)
         {
             case GunType.Gatlings:
                 if (CheckTutorSceneStep(TutorSceneStep.ShotRocket) || CheckTutorSceneStep(TutorSceneStep.ShotPlasma))

@@ -72,7 +72,7 @@ public class CornersController : MonoBehaviour {
 				transformObject.localScale = new Vector3 (transformObject.localScale.x, transformObject.localScale.y,
 				                                          Mathf.Clamp (transformObject.localScale.z - Time.deltaTime * speed, minScale, maxScale));
 				// Clamp lands exactly on minScale, so the sound rearms only after a full shrink.
-				if (transformObject.localScale.z == minScale && soundOnce == true)
+				if (transformObject.localScale.z == minScale && soundOnce)
 				{
 					soundOnce = false;
 				}

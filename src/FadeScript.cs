@@ -87,8 +87,7 @@ public class FadeScript : MonoBehaviour {
 		{
 			yield return new WaitForEndOfFrame();
 			timer2 += Time.deltaTime;
-			Color temp = Color32.Lerp(start, end, timer2 / timeFadeIn);
-			mat2.color = temp;
+			mat2.color = Color32.Lerp(start, end, timer2 / timeFadeIn);
 		}
 
 		

@@ -15,31 +15,31 @@ public class FragBossRocket : MonoBehaviour {
 	}
     public void HideFrags()
     {
-        var boss = GetComponentInParent<BossRocket>();
-        for (int i = 0; i < boss.frags.Length; i++)
+        var rocket = GetComponentInParent<BossRocket>();
+        for (int i = 0; i < rocket.frags.Length; i++)
         {
-            boss.frags[i].SetActive(false);
+            rocket.frags[i].SetActive(false);
         }
     }
     /// <summary>
-    /// Activates the boss's frags and scales the FragRocket clip to fit the boss's remaining flight
-    /// time.
+    /// Activates the rocket's frags and scales the FragRocket clip to fit the rocket's remaining
+    /// flight time.
     /// </summary>
     public void GenerateFrags()
     {
         if (fragContainer != null)
         {
-            var boss = GetComponentInParent<BossRocket>();
+            var rocket = GetComponentInParent<BossRocket>();
             // The clip plays at 1/animeTime; if 2 s of flight remain, it runs at half speed. A
             // remaining time of zero gives infinite speed.
-            float animeTime = boss.flyTime - boss.timer;
-            for (int i = 0; i < boss.frags.Length; i++)
+            float animeTime = rocket.flyTime - rocket.timer;
+            for (int i = 0; i < rocket.frags.Length; i++)
             {
-                boss.frags[i].SetActive(true);
+                rocket.frags[i].SetActive(true);
                 // Frags are reset to 2 hp each time they are released.
-                boss.frags[i].GetComponent<EnemyScript>().hp = 2;
-                boss.frags[i].layer = 8;
-                boss.frags[i].GetComponent<ObstacleObject>().CollisionSound = SoundTypes.CollideBomb;
+                rocket.frags[i].GetComponent<EnemyScript>().hp = 2;
+                rocket.frags[i].layer = 8;
+                rocket.frags[i].GetComponent<ObstacleObject>().CollisionSound = SoundTypes.CollideBomb;
             }
             fragContainer.GetComponent<Animation>()["FragRocket"].speed = 1f / animeTime;
             fragContainer.GetComponent<Animation>().Play("FragRocket");

@@ -118,9 +118,9 @@ public class GameController : MonoBehaviour {
         SniperCounter = 0;
         InvisibleCounter = 0;
 
-		GameObject fpsObj = GameObject.Find ("EnergyBar");
-		if (fpsObj != null) {
-			energyBar = fpsObj.GetComponent<Slider>();
+		GameObject energyBarObj = GameObject.Find ("EnergyBar");
+		if (energyBarObj != null) {
+			energyBar = energyBarObj.GetComponent<Slider>();
 		}
 
         GameObject energy_shoot_bar = GameObject.Find("EnergyBarShoot");
@@ -232,16 +232,16 @@ public class GameController : MonoBehaviour {
             // shows the raw z position as the miles left.
             if (MoveShip.moveBack)
             {
-                float distanceBarValue = (moveController.targetDistanse - (float)moveController._transform.position.z) / moveController.targetDistanse;
+                float distanceBarValue = (moveController.targetDistanse - moveController._transform.position.z) / moveController.targetDistanse;
                 distanceBackScroll.value = distanceBarValue;
                 distanceBackAmount.text = ((int)moveController._transform.position.z).ToString() + " MILES";
             }
             else
             {
-                float distanceBarValue = (float)moveController._transform.position.z / moveController.targetDistanse;
+                float distanceBarValue = moveController._transform.position.z / moveController.targetDistanse;
                 distanceScroll.value = distanceBarValue;
                 // Clamped so overshooting the target shows 0 miles instead of a negative number.
-                distanceAmount.text = ((int)Mathf.Clamp(moveController.targetDistanse - (float)moveController._transform.position.z, 0f, moveController.targetDistanse)).ToString() + " MILES";
+                distanceAmount.text = ((int)Mathf.Clamp(moveController.targetDistanse - moveController._transform.position.z, 0f, moveController.targetDistanse)).ToString() + " MILES";
             }
 
 
@@ -421,7 +421,7 @@ public class GameController : MonoBehaviour {
 			customEvent[2] = ArtifactsController.selectedArtifact.ToString();
 			customEvent[3] = energyAmount.ToString ();
 			customEvent[4] = "fail";
-			customEvent[5] = (MoveShip.moveBack ? "-" : string.Empty) + (((int)moveController._transform.position.z / 100 * 100)).ToString();
+			customEvent[5] = (MoveShip.moveBack ? "-" : string.Empty) + ((int)moveController._transform.position.z / 100 * 100).ToString();
 			customEvent[6] = ScoreManager.GetInstance().GetScrapsUsegeText();
 			customEvent[7] = ScoreManager.GetInstance().GetSumWithoutLimit().ToString();
 			customEvent[8] = ScoreManager.GetInstance().GetSum().ToString();
@@ -834,8 +834,8 @@ public class GameController : MonoBehaviour {
             ScoreManager.GetInstance().AddScrapsChange(enemyType.ToString());
     }
 
-    private void AddScrapsWithEffect(int ShootDownPrize) {
-        ScrapAmount += ShootDownPrize;
+    private void AddScrapsWithEffect(int amount) {
+        ScrapAmount += amount;
         // The HUD canvas is looked up once by name and cached.
         if (hudCanvas2 == null)
         {
@@ -846,7 +846,7 @@ public class GameController : MonoBehaviour {
         scrapsObj.localScale = new Vector3(1f, 1f, 1f);
         scrapsObj.localRotation = Quaternion.identity;
         scrapsObj.localPosition = Vector3.zero;
-        SetUICorrectNumber(scrapsObj, ShootDownPrize);
+        SetUICorrectNumber(scrapsObj, amount);
     }
 
     public void RemoveScrapsWithEffect(int cost){
@@ -1060,8 +1060,7 @@ public class GameController : MonoBehaviour {
         miniGameGO.SetActive(false);
         miniGamePlayNow = false;
 		// 1 means a win; any other value counts as a loss.
-		bool b = win == 1? true : false;
-		moveController.StartWayBack(b);
+		moveController.StartWayBack(win == 1);
     }
 
     internal void FlyToVault()
@@ -1149,14 +1148,14 @@ public class GameController : MonoBehaviour {
     {
         // Pulls the object to 5 units below this ship over three seconds, then hides it. The last
         // step can stop just short of the end point before the object is hidden.
-        float timer = 3f;
+        float duration = 3f;
         float time = 0f;
         Vector3 startPos = trans.position;
         Vector3 endPos = transform.position - Vector3.up * 5f;
         GetComponentInChildren<LaserBuild>().Activate(trans);
-        while (time < timer)
+        while (time < duration)
         {
-            trans.position = Vector3.Lerp(startPos, endPos, time / timer);
+            trans.position = Vector3.Lerp(startPos, endPos, time / duration);
             time += Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }
@@ -1319,9 +1318,6 @@ public class GameController : MonoBehaviour {
     public bool healTutorTaboo;
 
     public static TutorSceneStep tutorSceneCurStep;
-
-    private static Dictionary<string, int> aod;
-    private static Dictionary<string, int> aoe;
 
     public int gatlingHolder = 15;
     public int gatlingHolderMax = 15;

@@ -38,8 +38,8 @@ public class GearVR_cursorCanvas : MonoBehaviour
 					ammoGutling.gameObject.SetActive (true);
 					// Cast to float before dividing so the ratio is not truncated to 0; e.g. 30 of
 					// 60 rounds on a slider with maxValue 10 gives 5.
-					float angel = Mathf.FloorToInt( (float)shootController.gameControll.gatlingHolder / shootController.gameControll.gatlingHolderMax * ammoGutling.maxValue);
-					ammoGutling.value = angel;
+					float fillValue = Mathf.FloorToInt( (float)shootController.gameControll.gatlingHolder / shootController.gameControll.gatlingHolderMax * ammoGutling.maxValue);
+					ammoGutling.value = fillValue;
 					
 					for(int i =0; i< shootController.plasmaLoadingObj.Length;i++)
 					{

@@ -27,13 +27,11 @@ public class MultibombScript : MonoBehaviour {
 
     float CountTimer()
     {
-        float time = 10f;
         float dist = Mathf.Abs(transform.position.z - moveObject.target.position.z);
         // Seconds for the ship at top speed to come within 70% of a piece's damage radius; uses
         // the first piece still there for all pieces.
         GameObject piece = System.Array.Find(pieces, p => p != null);
-        time = (dist - (piece.GetComponent<BombScript>().staticDamageRadius*0.7f)) / FindObjectOfType<MoveShip>().maxSpeed;
-        return time;
+        return (dist - (piece.GetComponent<BombScript>().staticDamageRadius*0.7f)) / FindObjectOfType<MoveShip>().maxSpeed;
     }
 
     void OnDisable()

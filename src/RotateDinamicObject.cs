@@ -38,7 +38,7 @@ public class RotateDinamicObject : MonoBehaviour
 
     void Change()
     {
-        if (this.gameObject.activeInHierarchy)
+        if (gameObject.activeInHierarchy)
         {
             StartCoroutine(Move_C());
         }
@@ -53,19 +53,19 @@ public class RotateDinamicObject : MonoBehaviour
     {
         // Each run keeps its own timer and eases from the stored start pose to currentPoint over
         // Time seconds. With Time 2, after 1 s the default curve gives 0.5, the midpoint.
-        float timer = 0f;
-        while (timer < Time)
+        float elapsed = 0f;
+        while (elapsed < Time)
         {
             yield return new WaitForEndOfFrame();
 
-            timer += UnityEngine.Time.deltaTime;
+            elapsed += UnityEngine.Time.deltaTime;
             if (movement)
             {
-                _myTransform.position = Vector3.Lerp(_startPosition, currentPoint.position, curve.Evaluate(timer / Time));
+                _myTransform.position = Vector3.Lerp(_startPosition, currentPoint.position, curve.Evaluate(elapsed / Time));
             }
             if (rotation)
             {
-                _myTransform.rotation = Quaternion.Slerp(_startRotation, currentPoint.rotation, curve.Evaluate(timer / Time));
+                _myTransform.rotation = Quaternion.Slerp(_startRotation, currentPoint.rotation, curve.Evaluate(elapsed / Time));
             }
 
         }

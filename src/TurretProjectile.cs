@@ -31,7 +31,7 @@ public class TurretProjectile : MonoBehaviour
 
     void Update()
     {
-        _myTrans.position = _myTrans.position + _myTrans.transform.forward  * flySpeed * Time.deltaTime;//скорость умножить на направление
+        _myTrans.position = _myTrans.position + _myTrans.forward  * flySpeed * Time.deltaTime;//скорость умножить на направление
         distance = Vector3.Distance(startPos, _myTrans.position);
         // Range is the straight distance from the start point; past it the projectile is hidden,
         // not destroyed, so it can be reused.

@@ -76,9 +76,7 @@ public class TurretScript : MonoBehaviour
     /// </summary>
     Vector3 CalcTargetFuturePos(Vector3 curPos)
     {
-        Vector3 result = Vector3.zero;
-        result = curPos + target.forward * targetScript.speed * distance / projectileSpeed;
-        return result;
+        return curPos + target.forward * targetScript.speed * distance / projectileSpeed;
     }
 
     IEnumerator TryShooting()

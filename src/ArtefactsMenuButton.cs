@@ -21,9 +21,9 @@ public class ArtefactsMenuButton : ActiveObject
 
         // selectedArtifact is -1 when none is chosen, so entry 0 of artifactSprites is the empty
         // icon and artefact n uses entry n+1.
-        int artefactCount = ArtifactsController.selectedArtifact + 1;
-        Debug.LogError("Set new icon - " + artefactCount);
-        artSprite.sprite = artifactSprites[artefactCount];
+        int spriteIndex = ArtifactsController.selectedArtifact + 1;
+        Debug.LogError("Set new icon - " + spriteIndex);
+        artSprite.sprite = artifactSprites[spriteIndex];
 
         if (newAvaliable != null)
         {

@@ -56,7 +56,7 @@ public static class ArtifactsController
         // A part counts as found when its level has any points, so parts ranges 0..4.
         for (int i = 0; i < artefactsInfo.Count; i++)
         {
-            int num = 0;
+            int foundParts = 0;
 
             for (int j = 0; j < artefactsInfo[i].levels.Count; j++)
             {
@@ -64,10 +64,10 @@ public static class ArtifactsController
 
                 if (GlobalPointManager.GetLevelPoints(levelNum) > 0)
                 {
-                    num++;
+                    foundParts++;
                 }
             }
-            artefactsInfo[i].parts = num;
+            artefactsInfo[i].parts = foundParts;
         }
         // Stored value is index + 1 so the default 0 reads back as -1, meaning none selected.
         selectedArtifact = PlayerPrefs.GetInt("selectedArtifact", 0) - 1;
@@ -78,20 +78,20 @@ public static class ArtifactsController
 		Debug.Log ("Selected artef - " + selectedArtifact);
     }
 
-    public static void SelectActiveArtifact(int num)
+    public static void SelectActiveArtifact(int artefactNum)
     {
         // Negative numbers are ignored, so a selection can never be cleared here.
-        if (num >= 0)
+        if (artefactNum >= 0)
         {
             if (selectedArtifact >= 0)
             {
                 artefactsInfo[selectedArtifact].selected = false;
             }
 
-            selectedArtifact = num;
-            artefactsInfo[num].selected = true;
+            selectedArtifact = artefactNum;
+            artefactsInfo[artefactNum].selected = true;
             // Saved with the same +1 shift that InitArtefacts undoes.
-            PlayerPrefs.SetInt("selectedArtifact", num + 1);
+            PlayerPrefs.SetInt("selectedArtifact", artefactNum + 1);
             PlayerPrefs.Save();
         }
     }

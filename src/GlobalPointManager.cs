@@ -18,7 +18,7 @@ public static class GlobalPointManager
     {
         get
         {
-            return PlayerPrefs.GetInt("tutorEnded", 0) == 1 ? true : false;
+            return PlayerPrefs.GetInt("tutorEnded", 0) == 1;
         }
         set
         {
@@ -215,10 +215,7 @@ public static class GlobalPointManager
             sb.Append(kvp.Key.ToString()).Append(":").Append(kvp.Value).Append(',');
         }
 
-        string s = sb.ToString();
-        s = s.TrimEnd(',');
-
-        return s;
+        return sb.ToString().TrimEnd(',');
     }
 
     private static Dictionary<AbilityType, int> GetDict(string s)
@@ -226,25 +223,23 @@ public static class GlobalPointManager
         var d = new Dictionary<AbilityType, int>();
         if (!string.IsNullOrEmpty(s))
         {
-            string bytes1 = s;
             // Splitting on both separators gives alternating name and value tokens; an odd count
             // makes lines[i + 1] throw.
-            string[] lines = bytes1.Split(new char[]{':', ','}, StringSplitOptions.RemoveEmptyEntries);
+            string[] lines = s.Split(new char[]{':', ','}, StringSplitOptions.RemoveEmptyEntries);
 
             for (int i = 0; i < lines.Length; i += 2)
             {
-                AbilityType keys = (AbilityType)Enum.Parse(typeof(AbilityType), lines[i]);
-                string values = lines[i + 1];
-                int value = Int32.Parse(values);
+                AbilityType key = (AbilityType)Enum.Parse(typeof(AbilityType), lines[i]);
+                int value = Int32.Parse(lines[i + 1]);
 
                 // Repeated names are summed rather than rejected.
-                if (d.ContainsKey(keys))
+                if (d.ContainsKey(key))
                 {
-                    d[keys] += value;
+                    d[key] += value;
                 }
                 else
                 {
-                    d.Add(keys, value);
+                    d.Add(key, value);
                 }
             }
         }
@@ -299,11 +294,8 @@ public static class GlobalPointManager
 
     public static bool AbilityUnlock(AbilityType abilityType)
     {
-        bool flag = false;
         int level = GetAbilityUnlockLevel(abilityType);
-        flag = level<= maxAvaliableLevel;
-        return flag;
-
+        return level <= maxAvaliableLevel;
     }
 
     /// <summary>

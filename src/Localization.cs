@@ -67,7 +67,7 @@ public class Localization : MonoBehaviour
         }
     }
 
-    public Localization.LanguageType languageType;
+    public LanguageType languageType;
     public SystemLanguage definedLanguage = SystemLanguage.English;
 
     Dictionary<string, LocalizationNode> nodesDict;

@@ -74,9 +74,9 @@ public class MissionInfoUIContainer : MonoBehaviour {
     /// <summary>
     /// Header text for the briefing step: 0, 1 or 2. Any other value leaves the header unchanged.
     /// </summary>
-    public void SetHeader(int num)
+    public void SetHeader(int step)
     {
-        switch (num)
+        switch (step)
         {
             case 0:
                 header.text = "Mission Name:";
@@ -119,7 +119,7 @@ public static class MissionsInfo {
                 info.enemyTypes.Add(1);
                 info.enemyTypes.Add(10);
 
-                // bonusDescriptionType and bonusType are not read anywhere in these files. A
+                // bonusDescriptionType and bonusType are not read anywhere. A
                 // bonusType of -1 appears on levels 3 and 7.
                 info.bonusDescriptionType = false;
                 info.bonusType = 0;
@@ -332,7 +332,7 @@ public static class MissionsInfo {
         // The part passed here has already been mapped once, and GetArtefDescription maps it
         // again. Since the mapping is its own inverse, swapping 2 and 3 back, this picks the text
         // by the unmapped piece number.
-        info.ArtefDescription = GetArtefDescription(                                      info.artefactNum, info.artefactPart);
+        info.ArtefDescription = GetArtefDescription(info.artefactNum, info.artefactPart);
 
         return info;
     }
@@ -450,30 +450,30 @@ public static class MissionsInfo {
     /// </summary>
     static string GetArtefName( int artefNum)
     {
-        string description = string.Empty;
+        string artefactName = string.Empty;
         switch (artefNum)
         {
             case 0:
-                description = "TESSERACT PIECE";
+                artefactName = "TESSERACT PIECE";
                 break;
             case 1:
-                description = "FUSION CORE PIECE";
+                artefactName = "FUSION CORE PIECE";
                 break;
             case 2:
-                description = "NOISE GENERATOR PIECE";
+                artefactName = "NOISE GENERATOR PIECE";
                 break;
             case 3:
-                description = "RECYCLER PIECE";
+                artefactName = "RECYCLER PIECE";
                 break;
             case 4:
-                description = "REWARD";
+                artefactName = "REWARD";
                 break;
             default:
-                description = "need set";
+                artefactName = "need set";
                 break;
         }
 
-        return description;
+        return artefactName;
         
     }
 
@@ -481,54 +481,54 @@ public static class MissionsInfo {
     /// Numbers 6 to 9 are unassigned and show "Name Not Set".
     /// </summary>
     static string GetEnemyName(int enemyType) {
-        string description = string.Empty;
+        string enemyName = string.Empty;
         switch (enemyType)
         {
             case 0:
-                description = "MINE";
+                enemyName = "MINE";
                 break;
             case 1:
-                description = "CHASER MINE";
+                enemyName = "CHASER MINE";
                 break;
             case 2:
-                description = "ENERGY BARRIER";
+                enemyName = "ENERGY BARRIER";
                 break;
             case 3:
-                description = "TURRET";
+                enemyName = "TURRET";
                 break;
             case 4:
-                description = "FRAG MINE";
+                enemyName = "FRAG MINE";
                 break;
             case 5:
-                description = "LASER TRAP";
+                enemyName = "LASER TRAP";
                 break;
 
             case 10:
-                description = "DRONE";
+                enemyName = "DRONE";
                 break;
             case 11:
-                description = "SHIELDED DRONES";
+                enemyName = "SHIELDED DRONES";
                 break;
             case 12:
-                description = "HEAVY DRONE";
+                enemyName = "HEAVY DRONE";
                 break;
             case 13:
-                description = "SNIPER";
+                enemyName = "SNIPER";
                 break;
             case 14:
-                description = "STEALTH DRONE";
+                enemyName = "STEALTH DRONE";
                 break;
             case 15:
-                description = "CAPTAIN";
+                enemyName = "CAPTAIN";
                 break;
             case 16:
-                description = "DREADNOUGHT";
+                enemyName = "DREADNOUGHT";
                 break;
             default:
-                description = "Name Not Set";
+                enemyName = "Name Not Set";
                 break;
         }
-        return description;
+        return enemyName;
     }
 
 }

@@ -267,8 +267,7 @@ public class UI_Game_Bridge : MonoBehaviour {
         {
             timer += time;
 
-            float timerValue = 0;
-            timerValue = Mathf.Clamp01(timer / brutforceTime);
+            float timerValue = Mathf.Clamp01(timer / brutforceTime);
             selectedObject.slider.value = timerValue;
 
             // Completion needs a full charge. In Gear VR it also needs a tap in the same frame.
@@ -443,9 +442,9 @@ public class UI_Game_Bridge : MonoBehaviour {
     /// 0.
     /// </summary>
     public int GetTimerLimit() {
-        int elem = 0;
+        int secondsLeft = 0;
         if (timeLimit > 0)
-            elem = Mathf.CeilToInt(timeLimit);
-        return elem;
+            secondsLeft = Mathf.CeilToInt(timeLimit);
+        return secondsLeft;
     }
 }

@@ -182,29 +182,29 @@ public class UI_LevelMenu : MonoBehaviour
 	/// </summary>
 	int CheckForStoryPart_Menu ()
 	{
-		int i = -1;
+		int part = -1;
 		
 		if (GlobalPointManager.levelPoint[0] <= 0 && PlayerPrefs.GetInt(firstPartFirstLevelComplite	, 0) <= 0) 
 		{
-			i = 0;
+			part = 0;
 		}
 		
 		
 		if( GlobalPointManager.levelPoint[0] > 0 && GlobalPointManager.levelPoint[1] <= 0 && GlobalPointManager.freePoints > 0)
 		{
-			i = 1;
+			part = 1;
 		}
 		
 		if( GlobalPointManager.levelPoint[3]  > 0 && ArtifactsController.selectedArtifact < 0)
 		{
-			i = 2;
+			part = 2;
 		}
 		if( GlobalPointManager.levelPoint[15]  > 0 && PlayerPrefs.GetInt(wasBossLvl, 0) == 0)
 		{
-			i = 3;
+			part = 3;
 		}
 		
-		return i;
+		return part;
 	}
 
 
@@ -539,7 +539,7 @@ public class UI_LevelMenu : MonoBehaviour
 			
 			// Example: triggeringTime 2 and timer 1 give a slider at 0.5. Negative levelNums are
 			// menu buttons, and their slider stays still while their menu is already open.
-			float f = Mathf.Clamp01(timer / triggeringTime);
+			float progress = Mathf.Clamp01(timer / triggeringTime);
 
 			switch (selectedlevel.levelNum)
 			{
@@ -547,13 +547,13 @@ public class UI_LevelMenu : MonoBehaviour
 			case -1:
 			
 				if(!levelMenuOpen)
-					selectedlevel.slider.value = f;		
+					selectedlevel.slider.value = progress;		
 				
 				break;
 				
 			case -2:
 				if(!gradeMenuOpen)
-					selectedlevel.slider.value = f;
+					selectedlevel.slider.value = progress;
 				
 				break;
 				
@@ -561,7 +561,7 @@ public class UI_LevelMenu : MonoBehaviour
 			case -3:
 				
 				if(!artifactMenuOpen)
-					selectedlevel.slider.value = f;
+					selectedlevel.slider.value = progress;
 				
 				break;
 				
@@ -569,7 +569,7 @@ public class UI_LevelMenu : MonoBehaviour
 				
 			default:
 				
-				selectedlevel.slider.value = f;
+				selectedlevel.slider.value = progress;
 				
 				break;
 			}
@@ -577,7 +577,7 @@ public class UI_LevelMenu : MonoBehaviour
 			
 			// && binds tighter than ||, so off GearVR a full slider is enough. On GearVR a tap is
 			// also needed.
-			if((f == 1 && !GlobalPointManager.GearVR_Mode) || (GlobalPointManager.GearVR_Mode && f == 1) && wasClick)
+			if((progress == 1 && !GlobalPointManager.GearVR_Mode) || (GlobalPointManager.GearVR_Mode && progress == 1) && wasClick)
 			{
 				
 				// Blocks repeat firing while the gaze stays on a button that already opened its
@@ -798,11 +798,11 @@ public class UI_LevelMenu : MonoBehaviour
 				triggerLimit = triggeringTime;
 			}
 			
-			float f = Mathf.Clamp01(timer / triggerLimit);
+			float progress = Mathf.Clamp01(timer / triggerLimit);
 			
-			selectedAbility.slider.value = f;
+			selectedAbility.slider.value = progress;
 			
-			if((f == 1 && !GlobalPointManager.GearVR_Mode)  || (GlobalPointManager.GearVR_Mode && f == 1 && wasClick ))
+			if((progress == 1 && !GlobalPointManager.GearVR_Mode)  || (GlobalPointManager.GearVR_Mode && progress == 1 && wasClick ))
 		{
 				
 				
@@ -860,11 +860,11 @@ public class UI_LevelMenu : MonoBehaviour
 	
 			timer += time;
 			
-			float f = Mathf.Clamp01(timer / triggeringTime);
+			float progress = Mathf.Clamp01(timer / triggeringTime);
 			
-			selectedArtifact.slider.value = f;
+			selectedArtifact.slider.value = progress;
 			
-			if((f == 1 && !GlobalPointManager.GearVR_Mode) || (GlobalPointManager.GearVR_Mode && f == 1) && wasClick)
+			if((progress == 1 && !GlobalPointManager.GearVR_Mode) || (GlobalPointManager.GearVR_Mode && progress == 1) && wasClick)
 			{
 				if(Assets.SyranexAPI.Scripts.SyranexAPIEvents.Instance != null)
 				{
@@ -927,11 +927,11 @@ public class UI_LevelMenu : MonoBehaviour
 			
 			timer += time;
 			
-			float f = Mathf.Clamp01(timer / triggeringTime);
+			float progress = Mathf.Clamp01(timer / triggeringTime);
 			
-			selectedObject.slider.value = f;
+			selectedObject.slider.value = progress;
 			
-			if((f == 1 && !GlobalPointManager.GearVR_Mode) || (GlobalPointManager.GearVR_Mode && f == 1) && wasClick)
+			if((progress == 1 && !GlobalPointManager.GearVR_Mode) || (GlobalPointManager.GearVR_Mode && progress == 1) && wasClick)
 			{
 				selectedObject.Activate();
 				

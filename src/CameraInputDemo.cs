@@ -28,7 +28,6 @@ public class CameraInputDemo : MonoBehaviour
         // only react while a tween exists and is paused
         if (myMove.tween == null || myMove.tween.IsPlaying()) { return; }
 
-        // The key is read only while a tween exists and is paused.
         if (Input.GetKeyDown(KeyCode.UpArrow))
         {
             
@@ -45,8 +44,8 @@ public class CameraInputDemo : MonoBehaviour
         // it covers x 1770 to 1920 and y 540 to 640.
         GUI.Box(new Rect(Screen.width - 150, Screen.height / 2, 150, 100), string.Empty);
 
-        Rect leText = new Rect(Screen.width - 130, Screen.height / 2 + 10, 110, 90);
-        GUI.Label(leText, infoText);
+        Rect labelRect = new Rect(Screen.width - 130, Screen.height / 2 + 10, 110, 90);
+        GUI.Label(labelRect, infoText);
     }
 
     /// <summary>

@@ -50,9 +50,9 @@ public class HUDFPS : MonoBehaviour
     /// Value 1 swaps to the withOutWater mask at once; any other value restores the full mask after
     /// 0.08 s.
     /// </summary>
-    public void mask(int a)
+    public void mask(int mode)
     {
-        if (a == 1)
+        if (mode == 1)
             Camera.main.cullingMask = withOutWater;
         else
             Invoke("GG", 0.08f);

@@ -7,7 +7,7 @@ public class MyLocalNotification : MonoBehaviour
     {
         SA_Singleton<UM_NotificationController>.Instance.CancelAllLocalNotifications();
 
-        int result = SA_Singleton<UM_NotificationController>.Instance.ScheduleLocalNotification(
+        SA_Singleton<UM_NotificationController>.Instance.ScheduleLocalNotification(
             "Space Stalker",
             "Deadly challenges and mysterious artefacts are waiting for you!",
             60 * 60 * 24

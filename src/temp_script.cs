@@ -27,10 +27,10 @@ public class temp_script : MonoBehaviour {
 
 	void Update ()
 	{
-		Init();
+		UpdateBars();
 	}
 
-	void Init ()
+	void UpdateBars ()
 	{
 		int j = 0;
 	    AudioListener.GetSpectrumData(spectrum, 0, FFTWindow.BlackmanHarris);
@@ -38,7 +38,7 @@ public class temp_script : MonoBehaviour {
 		{
 			// j squared boosts the weaker high bins; bin 0 always gives zero, so the first bar
 			// stays empty.
-			float aSpectrum = Mathf.Clamp01(spectrum[j]*sizeScaler*((j * j))*0.5f);
+			float aSpectrum = Mathf.Clamp01(spectrum[j]*sizeScaler*(j * j)*0.5f);
 			if (fillAmount[i] > aSpectrum)
 			{
 				fillAmount[i] -= decreaseValue;

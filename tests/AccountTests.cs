@@ -144,7 +144,7 @@ public class AccountTests
         Assert.False(a.zr.CanLoadLevel());
 
         // The scene that holds the account object loads again: its copy goes, the first one stays.
-        GameObject twin = (GameObject)UnityEngine.Object.Instantiate(a.zr.gameObject);
+        GameObject twin = UnityEngine.Object.Instantiate(a.zr.gameObject);
         Engine.Step();
         Assert.Same(a.zr, ZalsaRix2.instance);
         Assert.False(twin);

@@ -181,7 +181,6 @@ public class FlightLevel
         mcs.pilot = pilot;
 
         move = ship.AddComponent<MoveShip>();
-        move.cameraContainer = null;
         move.shipMoveContainer = container.transform;
         move.shipModel = model.transform;
         move.maxSpeed = 20f;

@@ -45,14 +45,14 @@ public class ScoreTests
         return info;
     }
 
-    static ScoreResults level;
+    static ScoreResults sceneResults;
 
     static ScoreResults PlayLevel(int levelNum)
     {
         UI_LevelMenu.CurrentSelectedLevel = levelNum;
         Engine.LoadScene("Level");
         Engine.Step();
-        return level;
+        return sceneResults;
     }
 
     static int ShownStars(GameObject[] stars)
@@ -64,7 +64,7 @@ public class ScoreTests
     public void MissionEnd_SavesStarsAndFreePoints_AWorseReplayKeepsTheBest_ALossSavesNothing()
     {
         TestEnv.Fresh();
-        Engine.RegisterScene("Level", () => level = BuildLevel());
+        Engine.RegisterScene("Level", () => sceneResults = BuildLevel());
 
         // A good run: 2500 agility left after five hits, four captains, the vault and the hull.
         ScoreResults results = PlayLevel(0);

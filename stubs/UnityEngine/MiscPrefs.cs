@@ -130,7 +130,6 @@ namespace UnityEngine
 
         volatile bool done;
         string m_Text = "";
-        byte[] m_Bytes = new byte[0];
         string m_Error;
 
         public readonly string url;
@@ -164,8 +163,8 @@ namespace UnityEngine
                 HttpResponseMessage resp = form != null
                     ? await client.PostAsync(uri, new FormUrlEncodedContent(form.fields)).ConfigureAwait(false)
                     : await client.GetAsync(uri).ConfigureAwait(false);
-                m_Bytes = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                m_Text = System.Text.Encoding.UTF8.GetString(m_Bytes);
+                byte[] bytes = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+                m_Text = System.Text.Encoding.UTF8.GetString(bytes);
                 if (!resp.IsSuccessStatusCode)
                     m_Error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
             }
